@@ -1,0 +1,12 @@
+using SmartAgentCommonCore;
+
+namespace SmartAgent
+{
+    public abstract class BaseRouteResolver
+    {
+        protected BaseRouteResolver()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Net;
+using System.ServiceModel;
+using System.Xml;
+using SmartAgentCommon;
+using SmartAgentCommon.LORLAVIOConfigurazioneAccertamenti;
+using SmartAgentCommonCore;
+using Newtonsoft.Json;
+using RestSharp;
+
+namespace SmartAgent
+{
+    public class LORLAVIOElencoServiziPerEnte : BaseRouteResolver, IRouteResolver
+    {
+        private const string PARAMETRO_ENDPOINT = "endpoint";
+        private const string PARAMETRO_ID_APPLICAZIONE = "id_applicazione";
+        private const string PARAMETRO_CODICE_ENTE = "codice_ente";
+        private const string PARAMETRO_CODICE_SERVIZIO = "codice_servizio";
+
+        private const string ERR_MSG_PARAMETRO_ENDPOINT_MANCANTE = "Parametro endpoint mancante";
+        private const string ERR_MSG_PARAMETRO_ID_APPLICAZIONE = "Parametro id_applicazione mancante";
+        private const string ERR_MSG_PARAMETRO_CODICE_ENTE = "Parametro codice_ente mancante";
+        private const string ERR_MSG_PARAMETRO_CODICE_SERVIZIO = "Parametro codice_servizio mancante";
+        private const string ERR_MSG_WS = "Errore chiamata ws";
+        
+        public RouteResolverResponse SendResponse(ISmartAgent agent, HttpListenerContext context)
+        {
+            var response = new RouteResolverResponse();
+            
+            string endpoint = context.Request.QueryString.Get(PARAMETRO_ENDPOINT);
+            string idApplicazione = context.Request.QueryString.Get(PARAMETRO_ID_APPLICAZIONE);
+            string codiceEnte = context.Request.QueryString.Get(PARAMETRO_CODICE_ENTE);
+            
+            if (string.IsNullOrEmpty(endpoint))
+            {
+                response.Status = 500;
+                response.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_ENDPOINT_MANCANTE);
+                return response;
+            }
+            
+            if (string.IsNullOrEmpty(idApplicazione))
+            {
+                response.Status = 500;
+                response.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_ID_APPLICAZIONE);
+                return response;
+            }
+            
+            if (string.IsNullOrEmpty(codiceEnte))
+            {
+                response.Status = 500;
+                response.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_CODICE_ENTE);
+                return response;
+            }
+            
+            try
+            {
+                var r = callWS(endpoint, idApplicazione, codiceEnte);
+                response.Status = (int) HttpStatusCode.OK;
+                response.Message = JsonConvert.SerializeObject(r);
+            }
+            catch (Exception ex)
+            {
+                response.Status = 500;
+                response.Message = JsonConvert.SerializeObject(ERR_MSG_WS + ex.Message);
+            }
+                        
+            return response;
+        }
+        
+        private string callWS(string endpoint, string idApplicazione, string codiceEnte)
+        {
+            //creo il binding
+            var wsBinding = new BasicHttpBinding();
+            wsBinding.Name = "LORLAVIOBinding";
+            wsBinding.Security.Mode = BasicHttpSecurityMode.Transport;
+            var wsEndpoint = new EndpointAddress(endpoint);
+
+            //Creo la richiesta
+            var req = new RichiestaRicercaServiziDiIncassoPlugAndPay();
+            req.IdApplicazione = idApplicazione;
+            req.CodiceEnte = codiceEnte;
+
+            var client = new PlugAndPayConfigurazioneAccertamentiClient(wsBinding, wsEndpoint);
+            var res = client.ElencoServiziPerEnte(req);
+
+            return parseResponse(res);
+        }
+        
+        private string parseResponse(RispostaRicercaServiziDiIncassoPlugAndPay response)
+        {
+            // Preparo il risultato
+            var sw = new StringWriter();
+            var xw = new XmlTextWriter(sw);
+            XmlDocument xDoc = new XmlDocument();
+            
+            XmlElement nodoPadre = xDoc.CreateElement("Esito");
+            xDoc.AppendChild(nodoPadre);
+            XmlText element;
+            if (response.ServiziDiIncasso != null && response.ServiziDiIncasso.Length > 0) {
+                foreach (ServizioDiIncassoPlugAndPay tmp in response.ServiziDiIncasso) {
+                    XmlElement servizio = xDoc.CreateElement(string.Empty, "Servizio", string.Empty);  
+                    nodoPadre.AppendChild(servizio);
+                
+                    XmlElement codiceEnte = xDoc.CreateElement(string.Empty, "CodiceEnte", string.Empty);
+                    element = xDoc.CreateTextNode(tmp.CodiceEnte);
+                    codiceEnte.AppendChild(element);
+                    servizio.AppendChild(codiceEnte);
+                
+                    XmlElement codiceServizio = xDoc.CreateElement(string.Empty, "CodiceServizio", string.Empty);
+                    element = xDoc.CreateTextNode(tmp.CodiceServizio);
+                    codiceServizio.AppendChild(element);
+                    servizio.AppendChild(codiceServizio);
+                
+                    XmlElement descrizioneServizio = xDoc.CreateElement(string.Empty, "DescrizioneServizio", string.Empty);
+                    element = xDoc.CreateTextNode(tmp.DescrizioneServizio);
+                    descrizioneServizio.AppendChild(element);
+                    servizio.AppendChild(descrizioneServizio);
+                }    
+            } else {
+                element = xDoc.CreateTextNode("KO");
+                nodoPadre.AppendChild(element);
+            }
+            
+            xDoc.WriteTo(xw);
+            xw.Flush();
+            
+            return sw.ToString();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Net;
+using System.Collections.Specialized;
+using SmartAgentCommon;
+using SmartAgentCommonCore;
+
+namespace SmartAgent
+{
+    public class SmartCardVerifyPostRouteResolver : SmartCardVerify, IRouteResolver
+    {
+        public RouteResolverResponse SendResponse(ISmartAgent agent, HttpListenerContext context)
+        {
+            NameValueCollection queryString = RouteHelper.ParseQueryString(context);
+            int mode = int.Parse(queryString.Get("mode"));
+            string source = queryString.Get("source");
+            string data = queryString.Get("data");
+            string url_callback = queryString.Get("url_callback");
+
+            return CreateResponse(mode, source, data, url_callback);
+        }
+    }
+}
