@@ -27,6 +27,7 @@ namespace SmartAgentBoot
 
         public void Boot()
         {
+            debugMode();
             executionMode();
             configurer.Configure();
             core.BootStrap(false);

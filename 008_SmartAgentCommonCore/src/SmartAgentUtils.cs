@@ -7,7 +7,7 @@ namespace SmartAgentCommonCore
     public class SmartAgentUtils
     {
 
-        public enum LogType { CONSOLE, FILE, CONSOLEandFILE }
+        public enum LogType { CONSOLE, FILE, CONSOLEandFILE, DEBUG }
 
         /// <summary>
         /// Fixed at type load as log\SmartAgent.log beside the executable, so every agent in the

@@ -5,6 +5,7 @@ using System.Net;
 using System.IO;
 using System.Configuration;
 using Newtonsoft.Json;
+using SmartAgentUtils = SmartAgentCommon.SmartAgentUtils;
 
 namespace SmartAgent
 {

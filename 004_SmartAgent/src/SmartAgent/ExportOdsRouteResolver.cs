@@ -12,6 +12,7 @@ using AODL.Document.Content.Tables;
 using AODL.Document.SpreadsheetDocuments.Tables;
 using AODL.Document.SpreadsheetDocuments.Tables.Style;
 using System.Xml;
+using SmartAgentUtils = SmartAgentCommon.SmartAgentUtils;
 
 namespace SmartAgent
 {

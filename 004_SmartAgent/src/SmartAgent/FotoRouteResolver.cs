@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using SmartAgentCommonCore;
 using SmartAgentCommon;
 using SmartAgentCommon.Config;
+using SmartAgentUtils = SmartAgentCommon.SmartAgentUtils;
 
 namespace SmartAgent
 {

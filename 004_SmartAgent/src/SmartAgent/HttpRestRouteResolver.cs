@@ -83,7 +83,7 @@ namespace SmartAgent
                     String value = listRow[row].SelectSingleNode("VALUE").InnerText;
                     String type = listRow[row].SelectSingleNode("TYPE").InnerText;
 
-                    Parameter parameter = new Parameter();
+                    Parameter parameter = new Parameter(name, value, ParameterType.QueryString);
                     parameter.Name = name;
                     parameter.Value = value;
                     switch(type)

@@ -32,7 +32,7 @@ namespace SmartAgent
             
             string pathp12 = context.Request.QueryString.Get(PARAMETRO_PATHP12);
             string pathpem = context.Request.QueryString.Get(PARAMETRO_PATHPEM);
-            string password = RestSharp.Contrib.HttpUtility.UrlDecode(context.Request.QueryString.Get(PARAMETRO_PASSWORD));
+            string password = System.Web.HttpUtility.UrlDecode(context.Request.QueryString.Get(PARAMETRO_PASSWORD));
 
             if (string.IsNullOrEmpty(pathp12))
             {

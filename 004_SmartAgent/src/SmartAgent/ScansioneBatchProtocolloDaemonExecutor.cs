@@ -7,6 +7,7 @@ using System.Threading;
 using System.Drawing;
 using SmartAgentCommonCore;
 using System.Net;
+using SmartAgentUtils = SmartAgentCommon.SmartAgentUtils;
 
 namespace SmartAgent
 {

@@ -12,6 +12,7 @@ using System.Collections.Specialized;
 using Newtonsoft.Json;
 using System.Drawing.Printing;
 using System.Runtime.InteropServices;
+using SmartAgentUtils = SmartAgentCommon.SmartAgentUtils;
 
 namespace SmartAgent
 {

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using JeffFerguson.Gepsio;
 using System.Text;
+using SmartAgentUtils = SmartAgentCommon.SmartAgentUtils;
 
 namespace SmartAgent
 {

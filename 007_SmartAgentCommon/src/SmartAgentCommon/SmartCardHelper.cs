@@ -1,4 +1,4 @@
-using RestSharp.Contrib;
+using System.Web;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
