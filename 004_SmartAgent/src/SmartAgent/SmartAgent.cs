@@ -49,11 +49,13 @@ namespace SmartAgent
                 routes[node.Attributes["path"].Value] = node.Attributes["clazz"].Value;
             }
 
+            // Read from the file, as ListenerConfiguration writes it, so that a reboot after a port change sees the new Host.
+            string host = ConfigurationManager.OpenExeConfiguration(Assembly.GetEntryAssembly().Location).AppSettings.Settings[CONFIG_KEY_HOST].Value;
             listener = new HttpListener();
-            listener.Prefixes.Add(ConfigurationManager.AppSettings[CONFIG_KEY_HOST] + "/");
+            listener.Prefixes.Add(host + "/");
             listener.Start();
             StartThread(Listen);
-            SmartAgentUtils.Instance.WriteLog("SmartAgent in ascolto su " + ConfigurationManager.AppSettings[CONFIG_KEY_HOST], LogType);
+            SmartAgentUtils.Instance.WriteLog("SmartAgent in ascolto su " + host, LogType);
 
             doc.Load(pathConfig + DAEMONS_FILENAME);
             foreach (XmlNode node in doc.SelectNodes("daemons/daemon[@active='true']"))

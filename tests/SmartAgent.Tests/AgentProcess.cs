@@ -1,0 +1,177 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+
+namespace SmartAgent.Tests
+{
+    /// <summary>
+    /// A copy of the run folder in a temporary directory, and SmartAgentBoot.exe started from it under Mono.
+    /// </summary>
+    public sealed class AgentProcess : IDisposable
+    {
+        public static readonly string RunDir = Path.Combine(FindRoot(), "run");
+
+        private readonly StringBuilder output = new StringBuilder();
+        private Process process;
+
+        public AgentProcess()
+        {
+            Dir = Path.Combine(Path.GetTempPath(), "smartagent-" + Guid.NewGuid().ToString("N"));
+            Copy(RunDir, Dir);
+            Port = FreePort();
+            SetAppSetting("Host", "http://localhost:" + Port);
+            SetAppSetting("ServerPort", Port.ToString());
+        }
+
+        public string Dir { get; }
+
+        public int Port { get; private set; }
+
+        public string ConfigDir => Path.Combine(Dir, "Config");
+
+        public string Output { get { lock (output) { return output.ToString(); } } }
+
+        public int ExitCode => process.ExitCode;
+
+        public static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        public void SetAppSetting(string key, string value)
+        {
+            string path = Path.Combine(Dir, "SmartAgentBoot.exe.config");
+            XDocument doc = XDocument.Load(path);
+            XElement settings = doc.Root.Element("appSettings");
+            XElement add = settings.Elements("add").FirstOrDefault(e => (string)e.Attribute("key") == key);
+            if (add == null)
+            {
+                settings.Add(add = new XElement("add", new XAttribute("key", key)));
+            }
+            add.SetAttributeValue("value", value);
+            doc.Save(path);
+        }
+
+        public string GetAppSetting(string key)
+        {
+            XDocument doc = XDocument.Load(Path.Combine(Dir, "SmartAgentBoot.exe.config"));
+            return doc.Root.Element("appSettings").Elements("add").Where(e => (string)e.Attribute("key") == key)
+                      .Select(e => (string)e.Attribute("value")).FirstOrDefault();
+        }
+
+        /// <summary>Starts the program with stdin kept open, and waits for its listener unless told not to.</summary>
+        public AgentProcess Start(string args = "", bool wait = true)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", "--debug SmartAgentBoot.exe " + args)
+            {
+                WorkingDirectory = Dir,
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            process = new Process { StartInfo = info };
+            process.OutputDataReceived += (s, e) => { lock (output) { output.AppendLine(e.Data); } };
+            process.ErrorDataReceived += (s, e) => { lock (output) { output.AppendLine(e.Data); } };
+            process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            if (wait)
+            {
+                WaitFor(() => Output.Contains("SmartAgent in ascolto"), "the listener");
+            }
+            return this;
+        }
+
+        public bool WaitForExit(int ms) => process.WaitForExit(ms);
+
+        public void WaitFor(Func<bool> condition, string what, int seconds = 30)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                {
+                    throw new TimeoutException("Waiting for " + what + ". Output:\n" + Output);
+                }
+                Thread.Sleep(100);
+            }
+        }
+
+        public int Count(string text)
+        {
+            string all = Output;
+            int count = 0;
+            for (int i = all.IndexOf(text); i >= 0; i = all.IndexOf(text, i + 1))
+            {
+                count++;
+            }
+            return count;
+        }
+
+        /// <summary>Calls a route of the agent; the answer is the status and the body.</summary>
+        public Tuple<int, string> Get(string pathAndQuery, int? port = null)
+        {
+            return Http.Send("http://localhost:" + (port ?? Port) + pathAndQuery);
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (process != null && !process.HasExited)
+                {
+                    process.Kill();
+                    process.WaitForExit(5000);
+                }
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            try
+            {
+                Directory.Delete(Dir, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        private static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (string dir in Directory.GetDirectories(from))
+            {
+                if (Path.GetFileName(dir) != "log")
+                {
+                    Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+                }
+            }
+        }
+
+        private static string FindRoot()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "SmartAgent.slnx")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            return dir;
+        }
+    }
+}
