@@ -15,7 +15,8 @@ namespace SmartAgent.Tests
     /// </summary>
     public sealed class AgentProcess : IDisposable
     {
-        public static readonly string RunDir = Path.Combine(FindRoot(), "run");
+        public static readonly string Root = FindRoot();
+        public static readonly string RunDir = Path.Combine(Root, "run");
 
         private readonly StringBuilder output = new StringBuilder();
         private Process process;
@@ -30,6 +31,9 @@ namespace SmartAgent.Tests
         }
 
         public string Dir { get; }
+
+        /// <summary>Environment of the started program; HOME is the copy's folder, so that nothing is written outside it.</summary>
+        public System.Collections.Generic.Dictionary<string, string> Environment { get; } = new System.Collections.Generic.Dictionary<string, string>();
 
         public int Port { get; private set; }
 
@@ -81,6 +85,11 @@ namespace SmartAgent.Tests
                 RedirectStandardError = true,
             };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["HOME"] = Dir;
+            foreach (var variable in Environment)
+            {
+                info.EnvironmentVariables[variable.Key] = variable.Value;
+            }
             process = new Process { StartInfo = info };
             process.OutputDataReceived += (s, e) => { lock (output) { output.AppendLine(e.Data); } };
             process.ErrorDataReceived += (s, e) => { lock (output) { output.AppendLine(e.Data); } };

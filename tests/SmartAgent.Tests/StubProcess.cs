@@ -1,0 +1,59 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace SmartAgent.Tests
+{
+    /// <summary>A stand-in server of stubs/ started for a test, on 127.0.0.1.</summary>
+    public sealed class StubProcess : IDisposable
+    {
+        private readonly Process process;
+
+        public StubProcess(string script, int port, string args = "")
+        {
+            Port = port;
+            Dir = Path.Combine(Path.GetTempPath(), "stub-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Dir);
+            process = Process.Start(new ProcessStartInfo("python3",
+                "\"" + Path.Combine(AgentProcess.Root, "stubs", script) + "\" --port " + port + " --dir \"" + Dir + "\" " + args)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port))
+                    {
+                        return;
+                    }
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            throw new TimeoutException("stub " + script + " not listening");
+        }
+
+        public int Port { get; }
+
+        /// <summary>Where the stub keeps what it stores.</summary>
+        public string Dir { get; }
+
+        public string Url => "http://127.0.0.1:" + Port + "/";
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill();
+                process.WaitForExit(5000);
+            }
+            Directory.Delete(Dir, true);
+        }
+    }
+}
