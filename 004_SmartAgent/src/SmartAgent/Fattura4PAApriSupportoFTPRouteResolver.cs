@@ -177,7 +177,7 @@ namespace SmartAgent
               processDecrypt.WaitForExit();
 
 
-              if (File.Exists(decryptedFile))
+              if (processDecrypt.ExitCode == 0 && File.Exists(decryptedFile))
                 Console.WriteLine(" *** OPENSSL DECRYPTED!");
               else
               {
@@ -214,7 +214,7 @@ namespace SmartAgent
               var processVerify = Process.Start(startInfo);
               processVerify.WaitForExit();
 
-              if (File.Exists(localFile))
+              if (processVerify.ExitCode == 0 && File.Exists(localFile))
                 Console.WriteLine(" *** OPENSSL VERIFIED!");
               else
               {
@@ -246,8 +246,8 @@ namespace SmartAgent
               ZipFile zip = ZipFile.Read(localFile);
               foreach (ZipEntry e in zip)
               {
-                  string target = Path.GetFullPath(Path.Combine(extractRoot, e.FileName));
-                  if (!target.StartsWith(extractRoot, StringComparison.OrdinalIgnoreCase))
+                  string entryPath = Path.GetFullPath(Path.Combine(extractRoot, e.FileName));
+                  if (!entryPath.StartsWith(extractRoot, StringComparison.OrdinalIgnoreCase))
                   {
                       zip.Dispose();
                       throw new InvalidDataException("Percorso non valido nell'archivio: " + e.FileName);

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using PKNETLib;
-using RestSharp.Contrib;
+using System.Web;
 
 namespace SmartAgentCommon
 {
@@ -120,9 +120,10 @@ namespace SmartAgentCommon
                 env.SetOption(VALID_CRED_FILTER_KEY, validCredFilter);
                 object sourceObject = toSign;
                 object signedObject = env.SignEx(sourceObject, "", signDate);
-                // The result is always cast as a string, even when a nonzero encoding is passed,
-                // unlike the overload without a signing date.
-                return Encoding.UTF8.GetBytes((string) signedObject);
+                if (encoding == 0)
+                    return Encoding.UTF8.GetBytes((string) signedObject);
+                else
+                    return (byte[]) signedObject;
             }
             catch (Exception ex)
             {
@@ -148,9 +149,7 @@ namespace SmartAgentCommon
                     env.SetOption(ENCODING_KEY, encoding);
                     env.SetOption(VALID_CRED_FILTER_KEY, validCredFilter);
                     object signedObject = env.Sign(sourceObject, "");
-                    // The cast assumes a string result, so a nonzero encoding that makes the
-                    // envelope return bytes throws here.
-                    byte[] signedBinAux = Encoding.UTF8.GetBytes((string) signedObject);
+                    byte[] signedBinAux = encoding == 0 ? Encoding.UTF8.GetBytes((string) signedObject) : (byte[]) signedObject;
                     // Keys come straight from the input dictionary, so they are always unique
                     // here.
                     output.Add(item.Key, signedBinAux);
