@@ -50,7 +50,7 @@ public class NETVersionChecker
 			{
 				// loop to go through subkeys
 
-				for (int j = subkeyNames.Length - 1; j > 0 && foundVal == false; j--)
+				for (int j = subkeyNames.Length - 1; j >= 0 && foundVal == false; j--)
 				{
 					// A version subkey that can't be opened or read is skipped and the search goes
 					// on; the empty catch keeps one bad entry from ending the scan.

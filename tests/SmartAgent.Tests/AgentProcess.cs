@@ -74,9 +74,9 @@ namespace SmartAgent.Tests
         }
 
         /// <summary>Starts the program with stdin kept open, and waits for its listener unless told not to.</summary>
-        public AgentProcess Start(string args = "", bool wait = true)
+        public AgentProcess Start(string args = "", bool wait = true, string program = "--debug SmartAgentBoot.exe")
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "--debug SmartAgentBoot.exe " + args)
+            ProcessStartInfo info = new ProcessStartInfo("mono", program + " " + args)
             {
                 WorkingDirectory = Dir,
                 UseShellExecute = false,
@@ -148,6 +148,8 @@ namespace SmartAgent.Tests
             catch (InvalidOperationException)
             {
             }
+            // Programs it started from the copy, such as the updater's boot program.
+            Process.Start("pkill", "-f " + Dir).WaitForExit();
             try
             {
                 Directory.Delete(Dir, true);
