@@ -128,9 +128,9 @@ namespace SmartAgent
                 Appointment appointment = Appointment.Bind(service, new ItemId(id));
 
                 string subject = parameters.Get(PARAMETRO_SUBJECT);
-                string body = parameters.Get(PARAMETRO_BODY) != null ? parameters.Get(PARAMETRO_BODY) : "";
-                string categories = parameters.Get(PARAMETRO_CATEGORIES) != null ? parameters.Get(PARAMETRO_CATEGORIES) : "";
-                string location = parameters.Get(PARAMETRO_LOCATION) != null ? parameters.Get(PARAMETRO_LOCATION) : "";
+                string body = parameters.Get(PARAMETRO_BODY);
+                string categories = parameters.Get(PARAMETRO_CATEGORIES);
+                string location = parameters.Get(PARAMETRO_LOCATION);
                 Importance importance;
                 DateTime start = appointment.Start;
                 DateTime end = appointment.End;
