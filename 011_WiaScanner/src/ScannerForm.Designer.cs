@@ -105,6 +105,7 @@ namespace WiaScanner
             this.txtQuality.Size = new System.Drawing.Size(41, 21);
             this.txtQuality.TabIndex = 13;
             this.txtQuality.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            this.txtQuality.TextChanged += new System.EventHandler(this.txtQuality_TextChanged);
             // 
             // lQualità
             // 

@@ -7,6 +7,7 @@ using System.IO;
 using System.Net;
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.Linq;
 
 namespace WiaScanner
 {
@@ -760,6 +761,41 @@ namespace WiaScanner
             }
             catch (Exception)
             {
+            }
+        }
+
+        /// <summary>
+        /// The transferred page re-encoded as JPEG at the given quality (0-100).
+        /// </summary>
+        private byte[] SaveImageToByteArray(WIA.ImageFile image, int quality)
+        {
+            using (Image page = Image.FromStream(new MemoryStream((byte[])image.FileData.get_BinaryData())))
+            using (MemoryStream output = new MemoryStream())
+            {
+                System.Drawing.Imaging.ImageCodecInfo jpeg = System.Drawing.Imaging.ImageCodecInfo.GetImageEncoders()
+                    .First(codec => codec.FormatID == System.Drawing.Imaging.ImageFormat.Jpeg.Guid);
+                System.Drawing.Imaging.EncoderParameters parameters = new System.Drawing.Imaging.EncoderParameters(1);
+                parameters.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
+                page.Save(output, jpeg, parameters);
+                return output.ToArray();
+            }
+        }
+
+        private void SetWIAProperty(WIA.Properties properties, object propName, object propValue)
+        {
+            WIA.Property property = properties.get_Item(ref propName);
+            property.set_Value(ref propValue);
+        }
+
+        private void SetDeviceIntProperty(ref WIA.Device device, int propertyID, int value)
+        {
+            foreach (WIA.Property prop in device.Properties)
+            {
+                if (prop.PropertyID == propertyID)
+                {
+                    object propValue = value;
+                    prop.set_Value(ref propValue);
+                }
             }
         }
     }

@@ -1,8 +1,8 @@
 #!/usr/bin/env python3
 """Stand-in for the web application's HTTP services (upload, download, REST and callback URLs the routes call).
 
-Listens on 127.0.0.1 only. A POST stores what it carries (multipart parts, form fields or the raw body) under
---dir and answers, as JSON, what it stored. A GET of a stored file's name serves that file; any other request is
+Listens on 127.0.0.1 only. A POST stores what it carries (multipart parts, form fields) under --dir, adds it to
+--dir/requests.jsonl and answers, as JSON, what it stored. A GET of a stored file's name serves that file; any other request is
 answered with what it sent (method, path, query, headers, body). With --user/--password, paths under /secure/
 ask for HTTP Basic credentials.
 
@@ -102,6 +102,8 @@ class Handler(BaseHTTPRequestHandler):
             stored["fields"] = {k: v[-1] for k, v in urllib.parse.parse_qs(body.decode("utf-8")).items()}
         else:
             return self.echo(body)
+        with open(os.path.join(self.server.dir, "requests.jsonl"), "a") as log:
+            log.write(json.dumps(stored) + "\n")
         self.answer(200, json.dumps(stored))
 
     do_PUT = do_POST

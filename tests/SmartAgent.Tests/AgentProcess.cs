@@ -19,6 +19,8 @@ namespace SmartAgent.Tests
         public static readonly string RunDir = Path.Combine(Root, "run");
 
         private readonly StringBuilder output = new StringBuilder();
+
+
         private Process process;
 
         public AgentProcess()
@@ -90,12 +92,22 @@ namespace SmartAgent.Tests
             {
                 info.EnvironmentVariables[variable.Key] = variable.Value;
             }
-            process = new Process { StartInfo = info };
-            process.OutputDataReceived += (s, e) => { lock (output) { output.AppendLine(e.Data); } };
-            process.ErrorDataReceived += (s, e) => { lock (output) { output.AppendLine(e.Data); } };
-            process.Start();
-            process.BeginOutputReadLine();
-            process.BeginErrorReadLine();
+            process = Process.Start(info);
+            // Read on threads of their own: a program whose output is not read stops at its next line.
+            foreach (StreamReader stream in new[] { process.StandardOutput, process.StandardError })
+            {
+                new Thread(() =>
+                {
+                    string line;
+                    while ((line = stream.ReadLine()) != null)
+                    {
+                        lock (output)
+                        {
+                            output.AppendLine(line);
+                        }
+                    }
+                }) { IsBackground = true }.Start();
+            }
             if (wait)
             {
                 WaitFor(() => Output.Contains("SmartAgent in ascolto"), "the listener");

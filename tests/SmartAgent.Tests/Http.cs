@@ -7,6 +7,24 @@ namespace SmartAgent.Tests
 {
     public static class Http
     {
+        /// <summary>Runs a call on its own thread: the pool's threads may all be reading programs' output.</summary>
+        public static System.Threading.Tasks.Task<T> Background<T>(Func<T> call)
+        {
+            var done = new System.Threading.Tasks.TaskCompletionSource<T>();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    done.SetResult(call());
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            }).Start();
+            return done.Task;
+        }
+
         /// <summary>Sends a request (a POST when a body is given); the answer is the status and the body, error statuses included.</summary>
         public static Tuple<int, string> Send(string url, string body = null, string contentType = "application/x-www-form-urlencoded")
         {

@@ -192,7 +192,7 @@ namespace SmartAgent.Tests
 
         private string ChooseFolder(string button)
         {
-            Task<Tuple<int, string>> call = Task.Run(() => agent.Get("/OpenFolderDialog?initialdirectory=" + agent.Dir + "&title=Cartella"));
+            Task<Tuple<int, string>> call = Http.Background(() => agent.Get("/OpenFolderDialog?initialdirectory=" + agent.Dir + "&title=Cartella"));
             string window = "";
             agent.WaitFor(() => (window = Xdotool("search --name ^" + button + "$")) != "", "the folder dialog");
             Xdotool("mousemove --window " + window.Split('\n')[0] + " 5 5 click 1");

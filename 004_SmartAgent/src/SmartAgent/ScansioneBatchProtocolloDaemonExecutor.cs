@@ -271,7 +271,7 @@ namespace SmartAgent
                     System.IO.Directory.CreateDirectory(scannerFolder + Path.DirectorySeparatorChar + LOG_FOLDER);
                 }
 
-                if (!File.Exists(logFilename) || (File.Exists(logFilename) && File.GetLastWriteTime(logFilename).DayOfWeek != DateTime.Now.DayOfWeek))
+                if (!File.Exists(logFilename) || (File.Exists(logFilename) && File.GetLastWriteTime(logFilename).Date != DateTime.Now.Date))
                 {
                     File.Delete(logFilename);
                 }
