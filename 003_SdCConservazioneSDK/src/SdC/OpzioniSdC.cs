@@ -73,7 +73,7 @@ namespace SdC_ConservazioneSDK.SdC
                 Firma_IdSoggettoFirmatario = Convert.ToString(properties[Opzione_Firma_IdSoggettoFirmatario]);
             // Reset first, so an absent key yields null instead of a value kept from before.
             Firma_TipoFirma = null;
-            if (properties.ContainsKey(Opzione_Firma_TipoFirma) && !String.IsNullOrEmpty(Opzione_Firma_TipoFirma))
+            if (properties.ContainsKey(Opzione_Firma_TipoFirma) && !String.IsNullOrEmpty(Convert.ToString(properties[Opzione_Firma_TipoFirma])))
                 Firma_TipoFirma = UtilClient.StringToTipoFirmaFile(Convert.ToString(properties[Opzione_Firma_TipoFirma]));
         }
 

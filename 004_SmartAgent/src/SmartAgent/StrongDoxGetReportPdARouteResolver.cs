@@ -7,6 +7,8 @@ using System.IO;
 
 using SmartAgentCommon;
 using SmartAgentCommon.QuatevioServiceReference;
+using SdC_ConservazioneSDK.SdC;
+using SdC_ConservazioneSDK.SdCInput;
 using Newtonsoft.Json;
 using SmartAgentCommonCore;
 

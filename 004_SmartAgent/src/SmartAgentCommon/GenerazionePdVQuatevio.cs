@@ -101,7 +101,7 @@ namespace SmartAgentCommon
             listaFormatiCompress.Add(".pdf");
             listaFormatiCompress.Add(".PDF");
             listaFormatiCompress.Add(".txt");
-            listaFormatiCompress.Add(".TX");
+            listaFormatiCompress.Add(".TXT");
             listaFormatiCompress.Add(".tiff");
             listaFormatiCompress.Add(".TIFF");
             listaFormatiCompress.Add(".jpg");
@@ -111,7 +111,7 @@ namespace SmartAgentCommon
             listaFormatiCompress.Add(".docx");
             listaFormatiCompress.Add(".DOCX");
             listaFormatiCompress.Add(".xlsx");
-            listaFormatiCompress.Add(".xLSX");
+            listaFormatiCompress.Add(".XLSX");
             listaFormatiCompress.Add(".pptx");
             listaFormatiCompress.Add(".PPTX");
             listaFormatiCompress.Add(".ods");

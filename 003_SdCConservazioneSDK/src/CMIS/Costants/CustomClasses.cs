@@ -496,6 +496,14 @@ namespace SdC_ConservazioneSDK.SdCInput
         }
     }
 
+    /// <summary>
+    /// Criteria of a document search to export, as the repository service exchanges them.
+    /// </summary>
+    [DataContract()]
+    public class ExportSearchDocParam
+    {
+    }
+
     [DataContract()]
     public class ReportPdARequestParam
     {
@@ -568,7 +576,16 @@ namespace SdC_ConservazioneSDK
             String,
             Int32,
             Int64,
-            Currency
+            Currency,
+            // The names of the Quatevio metadata types, mapped onto the types above.
+            BOOLEAN = Boolean,
+            DATE = Date,
+            NUMBER = Double,
+            STRING = String,
+            SINGLESELECT = String,
+            MULTISELECT = String,
+            SUBSTRING = String,
+            EMBEDDED = String
         }
 
         public enum TipoFirmaFile

@@ -1,4 +1,10 @@
 namespace SmartAgentCommon.QuatevioServiceReference {
+    using SdC_ConservazioneSDK;
+    using SdC_ConservazioneSDK.CMIS;
+    using SdC_ConservazioneSDK.CMIS.Produce;
+    using SdC_ConservazioneSDK.SdC;
+    using SdC_ConservazioneSDK.SdCInput;
+
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class RepositoryServiceClient : System.ServiceModel.ClientBase<IRepositoryService>, IRepositoryService {
@@ -26,7 +32,7 @@ namespace SmartAgentCommon.QuatevioServiceReference {
             return base.Channel.getRepositories();
         }
         
-        public repositoryInfo getRepositoryInfo(string repositoryId) {
+        public RepositoryInfo getRepositoryInfo(string repositoryId) {
             return base.Channel.getRepositoryInfo(repositoryId);
         }
         

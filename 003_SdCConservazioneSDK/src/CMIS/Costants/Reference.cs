@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace SmartAgentCommon.QuatevioServiceReference {
+namespace SdC_ConservazioneSDK.CMIS {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.Runtime.Serialization.DataContractAttribute(Name="AllowableActionsKey", Namespace="http://docs.oasis-open.org/ns/cmis/core/200908/")]
     public enum AllowableActionsKey : int {
