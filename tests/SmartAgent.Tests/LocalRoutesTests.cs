@@ -42,6 +42,7 @@ namespace SmartAgent.Tests
         }
     }
 
+    [Collection("Desktop")]
     public class LocalRoutesTests : IClassFixture<LocalRoutesFixture>
     {
         private readonly AgentProcess agent;
@@ -193,21 +194,12 @@ namespace SmartAgent.Tests
         private string ChooseFolder(string button)
         {
             Task<Tuple<int, string>> call = Http.Background(() => agent.Get("/OpenFolderDialog?initialdirectory=" + agent.Dir + "&title=Cartella"));
-            string window = "";
-            agent.WaitFor(() => (window = Xdotool("search --name ^" + button + "$")) != "", "the folder dialog");
-            Xdotool("mousemove --window " + window.Split('\n')[0] + " 5 5 click 1");
+            Desktop.Click(agent, button);
             Assert.True(call.Wait(30000));
             Assert.Equal(200, call.Result.Item1);
             return call.Result.Item2;
         }
 
-        private static string Xdotool(string args)
-        {
-            Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true });
-            string output = p.StandardOutput.ReadToEnd().Trim();
-            p.WaitForExit();
-            return output;
-        }
 
         [Fact]
         public void SendMailAndLdapAuthCheckTheirParameters()

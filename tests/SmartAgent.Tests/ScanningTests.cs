@@ -16,6 +16,7 @@ namespace SmartAgent.Tests
     /// The /Scanner route (under Xvfb, with the WIA stand-in's feeder loaded from a folder) and the batch-scan
     /// protocol daemon, with the HTTP stand-in as callback and protocol service.
     /// </summary>
+    [Collection("Desktop")]
     public class ScanningTests
     {
         /// <summary>Writes page images into the feeder: a page with a Code 128 barcode for a text, a blank page for null.</summary>
@@ -41,20 +42,7 @@ namespace SmartAgent.Tests
             }
         }
 
-        private static string Xdotool(string args)
-        {
-            Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true });
-            string output = p.StandardOutput.ReadToEnd().Trim();
-            p.WaitForExit();
-            return output;
-        }
 
-        private static void Click(AgentProcess agent, string button)
-        {
-            string window = "";
-            agent.WaitFor(() => (window = Xdotool("search --name ^" + button + "$")) != "", "the button " + button);
-            Xdotool("mousemove --window " + window.Split('\n')[0] + " 5 5 click 1");
-        }
 
         private static int Pages(string pdf)
         {
@@ -68,7 +56,7 @@ namespace SmartAgent.Tests
         private static Tuple<int, string> Scan(AgentProcess agent, string query)
         {
             Task<Tuple<int, string>> call = Http.Background(() => agent.Get("/Scanner?forceclose=1&quality=90&" + query));
-            Click(agent, "Scan");
+            Desktop.Click(agent, "Scan");
             Assert.True(call.Wait(60000));
             return call.Result;
         }
@@ -99,8 +87,8 @@ namespace SmartAgent.Tests
 
                 Directory.Delete(feeder, true);
                 Task<Tuple<int, string>> none = Http.Background(() => agent.Get("/Scanner?path=" + output));
-                agent.WaitFor(() => Xdotool("search --name ^Scanner.non.disponibile.$") != "", "the missing device's message");
-                Click(agent, "Chiudi");
+                Desktop.Window(agent, "Scanner non disponibile.");
+                Desktop.Click(agent, "Chiudi");
                 Assert.True(none.Wait(30000));
                 Assert.Equal(500, none.Result.Item1);
             }

@@ -277,7 +277,7 @@ namespace Sostitutiva.Forms
             string moduleLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             
             // Copio tutti i file smartAgent*
-            string[] moduleFileDlls = Directory.GetFiles(moduleLocation, "*smartAgent*.dll", SearchOption.TopDirectoryOnly);
+            string[] moduleFileDlls = Directory.GetFiles(moduleLocation, "*SmartAgent*.dll", SearchOption.TopDirectoryOnly);
             
             foreach(string fileDll in moduleFileDlls)
             {
@@ -325,7 +325,7 @@ namespace Sostitutiva.Forms
                     {
                         DataGridViewCell cell = row.Cells[i];
                         // Se è nullo o stringa vuota. Esclusi i DataGridViewButtonCell.
-                        if(cell.Value == null || (String.IsNullOrEmpty(cell.Value.ToString())) && cell.GetType() != typeof(DataGridViewButtonCell)) {
+                        if((cell.Value == null || String.IsNullOrEmpty(cell.Value.ToString())) && cell.GetType() != typeof(DataGridViewButtonCell)) {
                             cell.ReadOnly = false;
                             this.recordModified = true;       
                             if(throwException) {
@@ -372,6 +372,7 @@ namespace Sostitutiva.Forms
             }
             // E' definitivo
             ftpCred = sdc.FTPCredential;
+            sdc.Data.Description = this.txtDescrizione.Text;
 
             // Riempimento records
             if(editable || recordModified){
