@@ -11,11 +11,18 @@ namespace SmartAgent.Tests
     {
         private readonly Process process;
 
-        public StubProcess(string script, int port, string args = "")
+        /// <summary>Starts the stand-in; with https, on a certificate of TestCertificates.</summary>
+        public StubProcess(string script, int port, string args = "", bool https = false, Action<string> prepare = null)
         {
             Port = port;
+            Url = (https ? "https://localhost:" : "http://127.0.0.1:") + port + "/";
             Dir = Path.Combine(Path.GetTempPath(), "stub-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Dir);
+            prepare?.Invoke(Dir);
+            if (https)
+            {
+                args += " " + TestCertificates.ServerArguments(Dir);
+            }
             process = Process.Start(new ProcessStartInfo("python3",
                 "\"" + Path.Combine(AgentProcess.Root, "stubs", script) + "\" --port " + port + " --dir \"" + Dir + "\" " + args)
             {
@@ -44,7 +51,7 @@ namespace SmartAgent.Tests
         /// <summary>Where the stub keeps what it stores.</summary>
         public string Dir { get; }
 
-        public string Url => "http://127.0.0.1:" + Port + "/";
+        public string Url { get; }
 
         public void Dispose()
         {

@@ -148,7 +148,7 @@ namespace SmartAgent
             /* lista */
             XmlElement childRoot = xmlDoc.CreateElement(string.Empty, "Voci", string.Empty);
             XmlElement voce = null;
-            foreach (VoceTitolario voceTitolario in vociTitolarioRet.Voci)
+            foreach (VoceTitolario voceTitolario in vociTitolarioRet.Voci ?? new VoceTitolario[0])
             {
                 voce = xmlDoc.CreateElement(string.Empty, "Voce", string.Empty);
                 child = xmlDoc.CreateElement(string.Empty, "Titolo", string.Empty);

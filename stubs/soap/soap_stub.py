@@ -1,0 +1,278 @@
+#!/usr/bin/env python3
+"""Stand-in for the public-administration SOAP services the routes call, on 127.0.0.1 (https with --cert/--key).
+
+It answers each operation from what it was sent and from what it holds in --dir:
+  ZT travel advances     anticipi.json (a list of advances, the 23 fields each; "PAGATO" is set when paid)
+  NextFinance treasury   giornale.json (cash movements with "Data"), lotti.json (batches sent and their outcomes)
+  DOCAREA records office titolario.json (Titolo, Classe, Sottoclasse, Descrizione), documenti.json, sessions ended
+A DIME request (application/dime) carries the envelope in its first record and the attachments after it; the
+attachments are stored in --dir.
+
+    python3 stubs/soap/soap_stub.py --port 8443 --dir /tmp/soap [--cert server.crt --key server.key] [--token T]
+"""
+import argparse
+import base64
+import datetime
+import json
+import os
+import re
+import ssl
+import struct
+import threading
+import xml.etree.ElementTree as ET
+from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
+from xml.sax.saxutils import escape
+
+SOAP11 = "http://schemas.xmlsoap.org/soap/envelope/"
+ZT_ELENCO = "urn:zt:hftr_qstanticipi_uff_ws"
+ZT_EROGA = "urn:zt:hftr_fanteroga"
+NEXTFINANCE = "urn:nextfinance"
+DOCAREA = "http://tempuri.org/"
+ZT_FIELDS = ("IDCOMPANY IDEMPLOY ANNO NRTRASFERTA CPROWNUM DS_AZIENDA NOME_DIP COD_FISCALE DATAPARTENZA ORAPARTENZA "
+             "CITTAPARTENZA CITTAARRIVO DATARITORNO ORARITORNO MOTIVAZIONE MODALITA DS_MODALITA IMPORTO DIVISA "
+             "CONTROVALORE IBAN CODUGEANT CODIMPEGNO").split()
+LOCK = threading.Lock()
+
+
+def local(tag):
+    return tag.split("}")[-1]
+
+
+def children(element):
+    """The element's children by local name, as text."""
+    return {local(c.tag): (c.text or "") for c in element}
+
+
+def parse_dime(body):
+    """The records of a DIME message as (type, data)."""
+    records, offset = [], 0
+    while offset < len(body):
+        flags, type_format, options, id_len, type_len, data_len = struct.unpack(">BBHHHI", body[offset:offset + 12])
+        offset += 12
+        pad = lambda n: (n + 3) // 4 * 4
+        offset += pad(options) + pad(id_len)
+        record_type = body[offset:offset + type_len].decode("ascii")
+        offset += pad(type_len)
+        records.append((record_type, body[offset:offset + data_len]))
+        offset += pad(data_len)
+        if flags & 0x02:
+            break
+    return records
+
+
+class Store:
+    def __init__(self, folder):
+        self.folder = folder
+
+    def load(self, name, default):
+        path = os.path.join(self.folder, name)
+        if not os.path.exists(path):
+            return default
+        with open(path) as f:
+            return json.load(f)
+
+    def save(self, name, value):
+        with open(os.path.join(self.folder, name), "w") as f:
+            json.dump(value, f, indent=1)
+
+
+class Handler(BaseHTTPRequestHandler):
+    protocol_version = "HTTP/1.1"
+
+    def do_POST(self):
+        body = self.rfile.read(int(self.headers.get("Content-Length") or 0))
+        attachments = []
+        if self.headers.get("Content-Type", "").startswith("application/dime"):
+            records = parse_dime(body)
+            body, attachments = records[0][1], records[1:]
+        envelope = ET.fromstring(body)
+        header = envelope.find("{%s}Header" % SOAP11)
+        operation = list(envelope.find("{%s}Body" % SOAP11))[0]
+        handler = getattr(self, "op_" + local(operation.tag), None)
+        with LOCK:
+            try:
+                if handler is None:
+                    raise ValueError("Operazione sconosciuta: " + local(operation.tag))
+                reply = handler(operation, header, attachments)
+                status = 200
+            except Exception as error:  # answered as a SOAP fault
+                reply = ('<s:Fault><faultcode>s:Client</faultcode><faultstring>%s</faultstring></s:Fault>'
+                         % escape(str(error)))
+                status = 500
+        answer = ('<s:Envelope xmlns:s="%s"><s:Body>%s</s:Body></s:Envelope>' % (SOAP11, reply)).encode("utf-8")
+        self.send_response(status)
+        self.send_header("Content-Type", "text/xml; charset=utf-8")
+        self.send_header("Content-Length", str(len(answer)))
+        self.end_headers()
+        self.wfile.write(answer)
+
+    def log_message(self, fmt, *args):
+        pass
+
+    @property
+    def store(self):
+        return self.server.store
+
+    # ZT: advances of a company, listed and paid
+
+    def op_hftr_qstanticipi_uff_ws_TabularQuery(self, op, header, attachments):
+        request = children(op)
+        advances = [a for a in self.store.load("anticipi.json", [])
+                    if not a.get("PAGATO") and a["IDCOMPANY"] == request.get("m_Company")]
+        records = "".join("<Record>%s</Record>" % "".join("<%s>%s</%s>" % (f, escape(str(a.get(f, ""))), f) for f in ZT_FIELDS)
+                          for a in advances)
+        return ('<hftr_qstanticipi_uff_ws_TabularQueryResponse xmlns="%s"><Records>%s</Records>'
+                '</hftr_qstanticipi_uff_ws_TabularQueryResponse>' % (ZT_ELENCO, records))
+
+    def op_hftr_fanteroga_Run(self, op, header, attachments):
+        request = children(op)
+        advances = self.store.load("anticipi.json", [])
+        key = ("IDCOMPANY", "IDEMPLOY", "ANNO", "NRTRASFERTA", "CPROWNUM")
+        found = [a for a in advances if all(str(a[k]) == request.get("p" + k) for k in key)]
+        if not found:
+            result = "<esito>KO</esito><dettaglio><messaggio>Anticipo non trovato</messaggio></dettaglio>"
+        elif found[0].get("PAGATO"):
+            result = "<esito>KO</esito><dettaglio><messaggio>Anticipo gia' erogato</messaggio></dettaglio>"
+        else:
+            found[0]["PAGATO"] = {k: request.get(k) for k in ("pIMPORTO", "pIMPORTO2", "pDIVISA", "pDATAEROG", "pMODALITA", "pNOTE")}
+            self.store.save("anticipi.json", advances)
+            result = ("<esito>OK</esito><dettaglio><erogazione><importo>%s</importo><divisa>%s</divisa><data>%s</data>"
+                      "</erogazione></dettaglio>" % tuple(escape(request.get(k, "")) for k in ("pIMPORTO", "pDIVISA", "pDATAEROG")))
+        return ('<hftr_fanteroga_RunResponse xmlns="%s"><return>%s</return></hftr_fanteroga_RunResponse>'
+                % (ZT_EROGA, escape("<![CDATA[<risposta>%s</risposta>]]>" % result)))
+
+    # NextFinance: cash journal of a date range, and the outcomes of a batch
+
+    def check_token(self, header):
+        intestazione = children(header.find("{%s}IntestazioneFO" % NEXTFINANCE)) if header is not None else {}
+        if self.server.token and intestazione.get("TokenAuth") != self.server.token:
+            raise ValueError("Token non valido")
+        return intestazione
+
+    def op_RiceviGiornaleDiCassa(self, op, header, attachments):
+        intestazione = self.check_token(header)
+        request = children(op.find("{%s}request" % NEXTFINANCE))
+        parse = lambda text: datetime.date.fromisoformat(text[:10]) if text else None
+        dal, al = parse(request.get("DataProvvisorioDal")), parse(request.get("DataProvvisorioAl"))
+        movements = [m for m in self.store.load("giornale.json", [])
+                     if (dal is None or datetime.date.fromisoformat(m["Data"]) >= dal)
+                     and (al is None or datetime.date.fromisoformat(m["Data"]) <= al)]
+        batches = self.store.load("lotti.json", [])
+        batch = {"ID_LottoInvio": len(batches) + 1, "Ente": intestazione.get("CodiceFiscaleEnte"), "Movimenti": movements, "Esiti": []}
+        batches.append(batch)
+        self.store.save("lotti.json", batches)
+        document = "<GiornaleDiCassa>%s</GiornaleDiCassa>" % "".join(
+            "<Movimento>%s</Movimento>" % "".join("<%s>%s</%s>" % (k, escape(str(v)), k) for k, v in m.items()) for m in movements)
+        return ('<RiceviGiornaleDiCassaResponse xmlns="%s"><RiceviGiornaleDiCassaResult><Esito>OK</Esito>'
+                '<Descrizione>%d movimenti</Descrizione><Documento>%s</Documento><ID_LottoInvio>%d</ID_LottoInvio>'
+                '</RiceviGiornaleDiCassaResult></RiceviGiornaleDiCassaResponse>'
+                % (NEXTFINANCE, len(movements), base64.b64encode(document.encode()).decode(), batch["ID_LottoInvio"]))
+
+    def op_RiceviEsitiGiornaleDiCassa(self, op, header, attachments):
+        self.check_token(header)
+        esito = op.find("{%s}request/{%s}Esito" % (NEXTFINANCE, NEXTFINANCE))
+        batch_id = int(esito.find("{%s}ID_LottoInvio" % NEXTFINANCE).text)
+        documents = [children(d) for d in esito.iterfind("{%s}Documenti/{%s}Documento" % (NEXTFINANCE, NEXTFINANCE))]
+        batches = self.store.load("lotti.json", [])
+        found = [b for b in batches if b["ID_LottoInvio"] == batch_id]
+        if not found:
+            return ('<RiceviEsitiGiornaleDiCassaResponse xmlns="%s"><RiceviEsitiGiornaleDiCassaResult><Esito>KO</Esito>'
+                    '<Descrizione>Lotto %d sconosciuto</Descrizione></RiceviEsitiGiornaleDiCassaResult>'
+                    '</RiceviEsitiGiornaleDiCassaResponse>' % (NEXTFINANCE, batch_id))
+        found[0]["Esiti"].extend(documents)
+        self.store.save("lotti.json", batches)
+        recorded = "".join("<Documento>%s</Documento>" % "".join("<%s>%s</%s>" % (k, escape(v), k) for k, v in d.items())
+                           for d in found[0]["Esiti"])
+        return ('<RiceviEsitiGiornaleDiCassaResponse xmlns="%s"><RiceviEsitiGiornaleDiCassaResult><Esito>OK</Esito>'
+                '<Descrizione>%d esiti registrati</Descrizione><EsitoOutput><ID_LottoInvio>%d</ID_LottoInvio>'
+                '<Documenti>%s</Documenti></EsitoOutput></RiceviEsitiGiornaleDiCassaResult>'
+                '</RiceviEsitiGiornaleDiCassaResponse>' % (NEXTFINANCE, len(found[0]["Esiti"]), batch_id, recorded))
+
+    # DOCAREA: titolario, documents inserted and numbered, protocols registered, sessions ended
+
+    def session_error(self, token):
+        if not token:
+            return 1, "Token DST mancante"
+        if token in self.store.load("sessioni_chiuse.json", []):
+            return 2, "Sessione terminata"
+        return 0, ""
+
+    def op_GetVociTitolario(self, op, header, attachments):
+        request = children(op)
+        number, message = self.session_error(request.get("strDST"))
+        voci = [] if number else [v for v in self.store.load("titolario.json", [])
+                                  if str(v["Titolo"]) == request.get("intTitolo")
+                                  and request.get("intClasse") in ("0", str(v["Classe"]))]
+        return ('<GetVociTitolarioResponse xmlns="%s"><GetVociTitolarioResult><Count>%d</Count><Voci>%s</Voci>'
+                '<lngErrNumber>%d</lngErrNumber><strErrString>%s</strErrString></GetVociTitolarioResult>'
+                '</GetVociTitolarioResponse>' % (DOCAREA, len(voci), "".join(
+                    "<VoceTitolario><Titolo>%s</Titolo><Classe>%s</Classe><Sottoclasse>%s</Sottoclasse>"
+                    "<Descrizione>%s</Descrizione></VoceTitolario>" % (v["Titolo"], v["Classe"], v["Sottoclasse"], escape(v["Descrizione"]))
+                    for v in voci), number, escape(message)))
+
+    def store_document(self, request, attachments, protocol):
+        documents = self.store.load("documenti.json", [])
+        document = {"id": len(documents) + 1, "utente": request.get("strUserName"), "allegati": []}
+        for record_type, data in attachments:
+            name = "documento%d_%d.%s" % (document["id"], len(document["allegati"]) + 1, re.sub(r"\W", "", record_type))
+            with open(os.path.join(self.store.folder, name), "wb") as f:
+                f.write(data)
+            document["allegati"].append(name)
+        if protocol:
+            year = datetime.date.today().year
+            document["protocollo"] = {"numero": 1 + sum(1 for d in documents if d.get("protocollo", {}).get("anno") == year),
+                                      "anno": year, "data": datetime.date.today().strftime("%d/%m/%Y")}
+        documents.append(document)
+        self.store.save("documenti.json", documents)
+        return document
+
+    def op_Inserimento(self, op, header, attachments):
+        request = children(op)
+        number, message = self.session_error(request.get("strDST"))
+        if not number and not attachments:
+            number, message = 3, "Nessun documento allegato"
+        doc_id = 0 if number else self.store_document(request, attachments, False)["id"]
+        return ('<InserimentoResponse xmlns="%s"><InserimentoResult><lngDocID>%d</lngDocID><lngErrNumber>%d</lngErrNumber>'
+                '<strErrString>%s</strErrString></InserimentoResult></InserimentoResponse>' % (DOCAREA, doc_id, number, escape(message)))
+
+    def op_Protocollazione(self, op, header, attachments):
+        request = children(op)
+        number, message = self.session_error(request.get("strDST"))
+        if not number and not attachments:
+            number, message = 3, "Nessun documento allegato"
+        protocol = {"numero": 0, "anno": 0, "data": ""} if number else self.store_document(request, attachments, True)["protocollo"]
+        return ('<ProtocollazioneResponse xmlns="%s"><ProtocollazioneResult><lngNumPG>%d</lngNumPG><lngAnnoPG>%d</lngAnnoPG>'
+                '<strDataPG>%s</strDataPG><lngErrNumber>%d</lngErrNumber><strErrString>%s</strErrString>'
+                '</ProtocollazioneResult></ProtocollazioneResponse>'
+                % (DOCAREA, protocol["numero"], protocol["anno"], protocol["data"], number, escape(message)))
+
+    def op_LogOut(self, op, header, attachments):
+        token = children(op).get("strDST")
+        number, message = self.session_error(token)
+        if number:
+            raise ValueError(message)
+        ended = self.store.load("sessioni_chiuse.json", [])
+        self.store.save("sessioni_chiuse.json", ended + [token])
+        return '<LogOutResponse xmlns="%s"/>' % DOCAREA
+
+
+def main():
+    parser = argparse.ArgumentParser()
+    parser.add_argument("--port", type=int, default=8443)
+    parser.add_argument("--dir", default=".")
+    parser.add_argument("--cert")
+    parser.add_argument("--key")
+    parser.add_argument("--token", help="the TokenAuth NextFinance requests must carry")
+    args = parser.parse_args()
+    os.makedirs(args.dir, exist_ok=True)
+    server = ThreadingHTTPServer(("127.0.0.1", args.port), Handler)
+    server.store, server.token = Store(args.dir), args.token
+    if args.cert:
+        context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+        context.load_cert_chain(args.cert, args.key)
+        server.socket = context.wrap_socket(server.socket, server_side=True)
+    server.serve_forever()
+
+
+if __name__ == "__main__":
+    main()
