@@ -5,6 +5,9 @@ It answers each operation from what it was sent and from what it holds in --dir:
   ZT travel advances     anticipi.json (a list of advances, the 23 fields each; "PAGATO" is set when paid)
   NextFinance treasury   giornale.json (cash movements with "Data"), lotti.json (batches sent and their outcomes)
   DOCAREA records office titolario.json (Titolo, Classe, Sottoclasse, Descrizione), documenti.json, sessions ended
+  PlugAndPay payments    servizi.json (CodiceEnte, CodiceServizio, DescrizioneServizio), accertamenti.json (the
+                         configurations created and their associations with services), posizioni.json (IUV ->
+                         position of an ente), flussi.json (flow id -> IUVs of an ente)
 A DIME request (application/dime) carries the envelope in its first record and the attachments after it; the
 attachments are stored in --dir.
 
@@ -28,6 +31,8 @@ ZT_ELENCO = "urn:zt:hftr_qstanticipi_uff_ws"
 ZT_EROGA = "urn:zt:hftr_fanteroga"
 NEXTFINANCE = "urn:nextfinance"
 DOCAREA = "http://tempuri.org/"
+PNP_CONFIG = "http://e-fil.eu/PnP/PlugAndPayConfigurazioneAccertamenti"
+PNP_FINANCE = "http://e-fil.eu/PnP/PlugAndPayGestioneFinanziaria"
 ZT_FIELDS = ("IDCOMPANY IDEMPLOY ANNO NRTRASFERTA CPROWNUM DS_AZIENDA NOME_DIP COD_FISCALE DATAPARTENZA ORAPARTENZA "
              "CITTAPARTENZA CITTAARRIVO DATARITORNO ORARITORNO MOTIVAZIONE MODALITA DS_MODALITA IMPORTO DIVISA "
              "CONTROVALORE IBAN CODUGEANT CODIMPEGNO").split()
@@ -254,6 +259,149 @@ class Handler(BaseHTTPRequestHandler):
         ended = self.store.load("sessioni_chiuse.json", [])
         self.store.save("sessioni_chiuse.json", ended + [token])
         return '<LogOutResponse xmlns="%s"/>' % DOCAREA
+
+    # PlugAndPay: configurations of accertamenti, their services, positions and flows
+
+    def pnp(self, op, namespace, result):
+        return '<%sResponse xmlns="%s"><%sResult>%s</%sResult></%sResponse>' % (
+            local(op.tag), namespace, local(op.tag), result, local(op.tag), local(op.tag))
+
+    def pnp_request(self, op):
+        request = op.find("{%s}request" % PNP_CONFIG)
+        if request is None:
+            request = op.find("{%s}request" % PNP_FINANCE)
+        return request, children(request)
+
+    def pnp_state(self, ente):
+        state = self.store.load("accertamenti.json", {})
+        return state, state.setdefault(ente, {"configurazioni": {}, "associazioni": []})
+
+    def pnp_esito(self, op, ok):
+        return self.pnp(op, PNP_CONFIG, "<esito>%s</esito>" % ("OK" if ok else "KO"))
+
+    def configurazioni(self, op, creating):
+        request, fields = self.pnp_request(op)
+        state, ente = self.pnp_state(fields["CodiceEnte"])
+        esiti = ""
+        for item in request.find("{%s}ConfigurazioniDiAccertamenti" % PNP_CONFIG):
+            configurazione = children(item)
+            exists = configurazione["Codice"] in ente["configurazioni"]
+            error = ("Configurazione gia' esistente" if exists else "") if creating else ("" if exists else "Configurazione non trovata")
+            if not error:
+                ente["configurazioni"][configurazione["Codice"]] = configurazione
+            esiti += ("<EsitoConfigurazioneDiAccertamento><CodiceAccertamento>%s</CodiceAccertamento><DescrizioneErrore>%s"
+                      "</DescrizioneErrore><Esito>%s</Esito></EsitoConfigurazioneDiAccertamento>"
+                      % (escape(configurazione["Codice"]), error, "KO" if error else "OK"))
+        self.store.save("accertamenti.json", state)
+        name = "EsitiCreazioneConfigurazioniDiAccertamenti" if creating else "EsitiModificaConfigurazioniDiAccertamenti"
+        return self.pnp(op, PNP_CONFIG, "<%s>%s</%s>" % (name, esiti, name))
+
+    def op_CreaConfigurazioniAccertamenti(self, op, header, attachments):
+        return self.configurazioni(op, True)
+
+    def op_ModificaConfigurazioniAccertamenti(self, op, header, attachments):
+        return self.configurazioni(op, False)
+
+    def abilita(self, op, enabled):
+        request, fields = self.pnp_request(op)
+        state, ente = self.pnp_state(fields["CodiceEnte"])
+        configurazione = ente["configurazioni"].get(fields.get("CodiceAccertamento"))
+        if configurazione:
+            configurazione["Abilitato"] = "true" if enabled else "false"
+            self.store.save("accertamenti.json", state)
+        return self.pnp_esito(op, configurazione is not None)
+
+    def op_AbilitaAccertamento(self, op, header, attachments):
+        return self.abilita(op, True)
+
+    def op_DisabilitaAccertamento(self, op, header, attachments):
+        return self.abilita(op, False)
+
+    def op_AssociaAccertamentoServizio(self, op, header, attachments):
+        request, fields = self.pnp_request(op)
+        state, ente = self.pnp_state(fields["CodiceEnte"])
+        servizi = [s["CodiceServizio"] for s in self.store.load("servizi.json", []) if s["CodiceEnte"] == fields["CodiceEnte"]]
+        ok = True
+        for item in request.find("{%s}AccertamentiServizi" % PNP_CONFIG):
+            associazione = children(item)
+            if associazione["CodiceAccertamento"] not in ente["configurazioni"] or associazione["CodiceServizio"] not in servizi:
+                ok = False
+                continue
+            ente["associazioni"] = [a for a in ente["associazioni"] if (a["CodiceServizio"], a["CodiceAccertamento"])
+                                    != (associazione["CodiceServizio"], associazione["CodiceAccertamento"])] + [associazione]
+        self.store.save("accertamenti.json", state)
+        return self.pnp_esito(op, ok)
+
+    def associazione(self, op, change):
+        request, fields = self.pnp_request(op)
+        state, ente = self.pnp_state(fields["CodiceEnte"])
+        found = [a for a in ente["associazioni"] if a["CodiceServizio"] == fields.get("CodiceServizio")
+                 and a["CodiceAccertamento"] == fields.get("CodiceAccertamento")]
+        if found:
+            change(ente["associazioni"], found[0])
+            self.store.save("accertamenti.json", state)
+        return self.pnp_esito(op, bool(found))
+
+    def op_AttivaAssociazioneAccertamentoServizio(self, op, header, attachments):
+        return self.associazione(op, lambda all, a: a.update(Attivo="true"))
+
+    def op_DisattivaAssociazioneAccertamentoServizio(self, op, header, attachments):
+        return self.associazione(op, lambda all, a: a.update(Attivo="false"))
+
+    def op_AttivaAccertamentoDiDefault(self, op, header, attachments):
+        def default(associazioni, chosen):
+            for a in associazioni:
+                if a["CodiceServizio"] == chosen["CodiceServizio"]:
+                    a["Default"] = "true" if a is chosen else "false"
+        return self.associazione(op, default)
+
+    def op_ConfigurazioniAccertamentiEnteServizio(self, op, header, attachments):
+        request, fields = self.pnp_request(op)
+        state, ente = self.pnp_state(fields["CodiceEnte"])
+        servizio = fields.get("CodiceServizio")
+        rows = ""
+        for codice, c in sorted(ente["configurazioni"].items()):
+            associazione = [a for a in ente["associazioni"] if a["CodiceServizio"] == servizio and a["CodiceAccertamento"] == codice]
+            if servizio and not associazione:
+                continue
+            a = associazione[0] if associazione else {}
+            rows += ("<ConfigurazioniAccertamentiServizio><Abilitato>%s</Abilitato><Attivo>%s</Attivo><Codice>%s</Codice>"
+                     "<Default>%s</Default><Descrizione>%s</Descrizione><PeriodoDiRiferimento>%s</PeriodoDiRiferimento>"
+                     "</ConfigurazioniAccertamentiServizio>" % (c.get("Abilitato", "false"), a.get("Attivo", "false"), escape(codice),
+                                                              a.get("Default", "false"), escape(c.get("Descrizione", "")),
+                                                              escape(c.get("PeriodoDiRiferimento", ""))))
+        return self.pnp(op, PNP_CONFIG, "<ConfigurazioniDiAccertamenti>%s</ConfigurazioniDiAccertamenti>" % rows)
+
+    def op_ElencoServiziPerEnte(self, op, header, attachments):
+        request, fields = self.pnp_request(op)
+        rows = "".join("<ServizioDiIncassoPlugAndPay><CodiceEnte>%s</CodiceEnte><CodiceServizio>%s</CodiceServizio>"
+                       "<DescrizioneServizio>%s</DescrizioneServizio></ServizioDiIncassoPlugAndPay>"
+                       % (escape(s["CodiceEnte"]), escape(s["CodiceServizio"]), escape(s["DescrizioneServizio"]))
+                       for s in self.store.load("servizi.json", []) if s["CodiceEnte"] == fields["CodiceEnte"])
+        return self.pnp(op, PNP_CONFIG, "<ServiziDiIncasso>%s</ServiziDiIncasso>" % rows)
+
+    def op_EstraiDettaglioPosizionePerIuv(self, op, header, attachments):
+        request, fields = self.pnp_request(op)
+        p = self.store.load("posizioni.json", {}).get(fields["CodiceEnte"], {}).get(fields.get("Identificativo"))
+        if p is None:
+            return self.pnp(op, PNP_FINANCE, "")
+        d = p["Debitore"]
+        accertamenti = "".join("<Accertamento><Codice>%s</Codice><Descrizione>%s</Descrizione><ImportoInCentesimi>%d"
+                               "</ImportoInCentesimi><PeriodoDiRiferimento>%s</PeriodoDiRiferimento></Accertamento>"
+                               % (escape(a["Codice"]), escape(a["Descrizione"]), a["ImportoInCentesimi"], escape(a["PeriodoDiRiferimento"]))
+                               for a in p["Accertamenti"])
+        return self.pnp(op, PNP_FINANCE, (
+            "<Posizione><Accertamenti>%s</Accertamenti><Causale>%s</Causale><Debitore><CodiceFiscalePartitaIva>%s"
+            "</CodiceFiscalePartitaIva><Indirizzo>%s</Indirizzo><Nominativo>%s</Nominativo><TipoPagatore>%s</TipoPagatore>"
+            "</Debitore><IdentificativoPosizione>%s</IdentificativoPosizione><ImportoInCentesimi>%d</ImportoInCentesimi></Posizione>"
+            % (accertamenti, escape(p["Causale"]), escape(d["CodiceFiscalePartitaIva"]), escape(d["Indirizzo"]), escape(d["Nominativo"]),
+               d["TipoPagatore"], escape(p["IdentificativoPosizione"]), sum(a["ImportoInCentesimi"] for a in p["Accertamenti"]))))
+
+    def op_EstraiIUVPerFlussoRiversamento(self, op, header, attachments):
+        request, fields = self.pnp_request(op)
+        iuvs = self.store.load("flussi.json", {}).get(fields["CodiceEnte"], {}).get(fields.get("IdentificativoFlusso"), [])
+        return self.pnp(op, PNP_FINANCE, "<ElencoIuv>%s</ElencoIuv>" % "".join(
+            "<IUV><Identificativo>%s</Identificativo></IUV>" % escape(i) for i in iuvs))
 
 
 def main():
