@@ -8,6 +8,9 @@ It answers each operation from what it was sent and from what it holds in --dir:
   PlugAndPay payments    servizi.json (CodiceEnte, CodiceServizio, DescrizioneServizio), accertamenti.json (the
                          configurations created and their associations with services), posizioni.json (IUV ->
                          position of an ente), flussi.json (flow id -> IUVs of an ente)
+  Sistema TS 730         invii.json: the expense files received (Basic credentials --ts-user/--ts-password, PIN
+                         and fiscal codes decrypted with --ts-key), each with its protocol; outcomes, the error
+                         detail (a zipped CSV) and the PDF receipt are answered from them. MTOM requests get MTOM replies.
 A DIME request (application/dime) carries the envelope in its first record and the attachments after it; the
 attachments are stored in --dir.
 
@@ -16,12 +19,17 @@ attachments are stored in --dir.
 import argparse
 import base64
 import datetime
+import email.parser
+import io
 import json
 import os
 import re
 import ssl
 import struct
+import subprocess
 import threading
+import urllib.parse
+import zipfile
 import xml.etree.ElementTree as ET
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from xml.sax.saxutils import escape
@@ -33,6 +41,10 @@ NEXTFINANCE = "urn:nextfinance"
 DOCAREA = "http://tempuri.org/"
 PNP_CONFIG = "http://e-fil.eu/PnP/PlugAndPayConfigurazioneAccertamenti"
 PNP_FINANCE = "http://e-fil.eu/PnP/PlugAndPayGestioneFinanziaria"
+TS_INVIO = "http://ejb.invioTelematicoSS730p.sanita.finanze.it/"
+TS_ESITO = "http://esitoinvio.p730.sanita.sogei.it/"
+TS_ERRORI = "http://dettaglioerrori.p730.sanita.sogei.it/"
+TS_RICEVUTA = "http://ricevutapdf.p730.sanita.sogei.it/"
 ZT_FIELDS = ("IDCOMPANY IDEMPLOY ANNO NRTRASFERTA CPROWNUM DS_AZIENDA NOME_DIP COD_FISCALE DATAPARTENZA ORAPARTENZA "
              "CITTAPARTENZA CITTAARRIVO DATARITORNO ORARITORNO MOTIVAZIONE MODALITA DS_MODALITA IMPORTO DIVISA "
              "CONTROVALORE IBAN CODUGEANT CODIMPEGNO").split()
@@ -41,6 +53,11 @@ LOCK = threading.Lock()
 
 def local(tag):
     return tag.split("}")[-1]
+
+
+def find(element, name):
+    """The first descendant with that local name, whatever its namespace."""
+    return next((e for e in element.iter() if local(e.tag) == name), None)
 
 
 def children(element):
@@ -65,6 +82,20 @@ def parse_dime(body):
     return records
 
 
+def parse_mtom(content_type, body):
+    """The root part of an MTOM message, with each xop:Include replaced by its part's bytes in base64."""
+    if "boundary" not in content_type:
+        # The MIME headers are in the body.
+        message = email.parser.BytesParser().parsebytes(body)
+    else:
+        message = email.parser.BytesParser().parsebytes(b"Content-Type: " + content_type.encode() + b"\r\n\r\n" + body)
+    parts = message.get_payload()
+    by_id = {p.get("Content-ID", "").strip("<>"): p.get_payload(decode=True) for p in parts}
+    root = parts[0].get_payload(decode=True)
+    return re.sub(rb'<[\w:]*Include[^>]*href="cid:([^"]+)"[^>]*/>',
+                  lambda m: base64.b64encode(by_id[urllib.parse.unquote(m.group(1).decode())]), root)
+
+
 class Store:
     def __init__(self, folder):
         self.folder = folder
@@ -87,9 +118,15 @@ class Handler(BaseHTTPRequestHandler):
     def do_POST(self):
         body = self.rfile.read(int(self.headers.get("Content-Length") or 0))
         attachments = []
-        if self.headers.get("Content-Type", "").startswith("application/dime"):
+        content_type = self.headers.get("Content-Type", "")
+        self.mtom = content_type.startswith("multipart/related")
+        if content_type.startswith("application/dime"):
             records = parse_dime(body)
             body, attachments = records[0][1], records[1:]
+        elif self.mtom:
+            body = parse_mtom(content_type, body)
+        if self.path.startswith("/ts") and not self.ts_authorized():
+            return self.reply(401, b"", "text/plain", [("WWW-Authenticate", 'Basic realm="ts"')])
         envelope = ET.fromstring(body)
         header = envelope.find("{%s}Header" % SOAP11)
         operation = list(envelope.find("{%s}Body" % SOAP11))[0]
@@ -105,9 +142,23 @@ class Handler(BaseHTTPRequestHandler):
                          % escape(str(error)))
                 status = 500
         answer = ('<s:Envelope xmlns:s="%s"><s:Body>%s</s:Body></s:Envelope>' % (SOAP11, reply)).encode("utf-8")
+        if self.mtom:
+            boundary = "uuid:" + base64.b16encode(os.urandom(8)).decode()
+            answer = (("--%s\r\nContent-Type: application/xop+xml; charset=UTF-8; type=\"text/xml\"\r\n"
+                       "Content-Transfer-Encoding: binary\r\nContent-ID: <root.message@stub>\r\n\r\n" % boundary).encode()
+                      + answer + ("\r\n--%s--\r\n" % boundary).encode())
+            content_type = ('multipart/related; type="application/xop+xml"; boundary="%s"; start="<root.message@stub>"; '
+                            'start-info="text/xml"' % boundary)
+        else:
+            content_type = "text/xml; charset=utf-8"
+        self.reply(status, answer, content_type)
+
+    def reply(self, status, answer, content_type, headers=()):
         self.send_response(status)
-        self.send_header("Content-Type", "text/xml; charset=utf-8")
+        self.send_header("Content-Type", content_type)
         self.send_header("Content-Length", str(len(answer)))
+        for key, value in headers:
+            self.send_header(key, value)
         self.end_headers()
         self.wfile.write(answer)
 
@@ -403,6 +454,112 @@ class Handler(BaseHTTPRequestHandler):
         return self.pnp(op, PNP_FINANCE, "<ElencoIuv>%s</ElencoIuv>" % "".join(
             "<IUV><Identificativo>%s</Identificativo></IUV>" % escape(i) for i in iuvs))
 
+    # Sistema TS 730: expense files received, their outcomes, error detail and receipt
+
+    def ts_authorized(self):
+        args = self.server.args
+        expected = "Basic " + base64.b64encode(("%s:%s" % (args.ts_user, args.ts_password)).encode()).decode()
+        return not args.ts_user or self.headers.get("Authorization") == expected
+
+    def ts_decrypt(self, text):
+        result = subprocess.run(["openssl", "pkeyutl", "-decrypt", "-inkey", self.server.args.ts_key],
+                                input=base64.b64decode(text), capture_output=True)
+        if result.returncode:
+            raise ValueError("Dato cifrato non valido")
+        return result.stdout.decode("ascii")
+
+    def ts_pin_error(self, pin):
+        try:
+            return None if self.ts_decrypt(pin) == self.server.args.ts_pin else "PIN errato"
+        except ValueError as error:
+            return str(error)
+
+    def op_inviaFileMtom(self, op, header, attachments):
+        request = children(op)
+        error = self.ts_pin_error(request.get("pincodeInvianteCifrato"))
+        invii = self.store.load("invii.json", [])
+        if error:
+            receipt = {"codiceEsito": "001", "descrizioneEsito": error, "protocollo": ""}
+        else:
+            data = base64.b64decode(request.get("documento", ""))
+            with zipfile.ZipFile(io.BytesIO(data)) as archive:
+                xml = ET.fromstring(archive.read(archive.namelist()[0]))
+            documents = [d for d in xml.iter() if local(d.tag) == "documentoSpesa"]
+            codes = [self.ts_decrypt(c.text) for d in documents for c in d.iter() if local(c.tag) == "cfCittadino"]
+            errors = [c for c in codes if not re.fullmatch(r"[A-Z0-9]{16}", c)]
+            protocol = "%02d%015d" % (datetime.date.today().year % 100, len(invii) + 1)
+            invii.append({"protocollo": protocol, "dataInvio": datetime.datetime.now().strftime("%d-%m-%Y %H:%M:%S"),
+                          "giorno": datetime.date.today().isoformat(), "nInviati": len(documents),
+                          "nErrori": len(errors), "errori": errors, "nomeFile": request.get("nomeFileAllegato"),
+                          "proprietario": children(find(op, "datiProprietario"))["cfProprietario"]})
+            self.store.save("invii.json", invii)
+            receipt = {"codiceEsito": "000", "descrizioneEsito": "Invio ricevuto", "protocollo": protocol,
+                       "dimensioneFileAllegato": str(len(data))}
+        receipt.setdefault("dimensioneFileAllegato", "0")
+        fields = "".join("<%s>%s</%s>" % (k, escape(receipt.get(k, "")), k) for k in
+                         ("codiceEsito", "descrizioneEsito", "dimensioneFileAllegato", "idErrore", "nomeFileAllegato", "protocollo"))
+        return '<ns2:inviaFileMtomResponse xmlns:ns2="%s"><ns2:return>%s</ns2:return></ns2:inviaFileMtomResponse>' % (TS_INVIO, fields)
+
+    def ts_query(self, op, namespace, answer):
+        request = children(find(op, "DatiInputRichiesta"))
+        error = self.ts_pin_error(request.get("pinCode"))
+        found = []
+        if not error:
+            day = lambda text: datetime.datetime.strptime(text, "%d-%m-%Y").date().isoformat()
+            for invio in self.store.load("invii.json", []):
+                if request.get("protocollo") and invio["protocollo"] != request["protocollo"]:
+                    continue
+                if request.get("dataInizio") and not day(request["dataInizio"]) <= invio["giorno"] <= day(request["dataFine"]):
+                    continue
+                found.append(invio)
+            error = None if found else "Nessun invio trovato"
+        if error:
+            result = "<esitoChiamata>1</esitoChiamata><esitiNegativi><codice>E01</codice><descrizione>%s</descrizione></esitiNegativi>" % error
+        else:
+            result = "<esitoChiamata>0</esitoChiamata>" + answer(found)
+        return '<ns2:%sResponse xmlns:ns2="%s"><ns2:DatiOutputRichiesta>%s</ns2:DatiOutputRichiesta></ns2:%sResponse>' % (
+            local(op.tag), namespace, result, local(op.tag))
+
+    def op_EsitoInvii(self, op, header, attachments):
+        return self.ts_query(op, TS_ESITO, lambda found: "".join(
+            "<esitiPositivi><protocollo>%s</protocollo><dataInvio>%s</dataInvio><stato>%d</stato><descrizione>%s</descrizione>"
+            "<nInviati>%d</nInviati><nAccolti>%d</nAccolti><nWarnings>0</nWarnings><nErrori>%d</nErrori></esitiPositivi>"
+            % (i["protocollo"], i["dataInvio"], 3 if i["nErrori"] else 2, "Scartato in parte" if i["nErrori"] else "Accolto",
+               i["nInviati"], i["nInviati"] - i["nErrori"], i["nErrori"]) for i in found))
+
+    def op_DettaglioErrori(self, op, header, attachments):
+        def csv(found):
+            buffer = io.BytesIO()
+            with zipfile.ZipFile(buffer, "w") as archive:
+                archive.writestr(found[0]["protocollo"] + ".csv", "protocollo;cfCittadino;errore\n" + "".join(
+                    "%s;%s;Codice fiscale non valido\n" % (found[0]["protocollo"], c) for c in found[0]["errori"]))
+            return "<esitiPositivi><dettagliEsito><csv>%s</csv></dettagliEsito></esitiPositivi>" % base64.b64encode(buffer.getvalue()).decode()
+        return self.ts_query(op, TS_ERRORI, csv)
+
+    def op_RicevutaPdf(self, op, header, attachments):
+        def pdf(found):
+            i = found[0]
+            text = "Ricevuta invio %s del %s: %d documenti, %d accolti" % (i["protocollo"], i["dataInvio"], i["nInviati"], i["nInviati"] - i["nErrori"])
+            return "<esitiPositivi><dettagliEsito><pdf>%s</pdf></dettagliEsito></esitiPositivi>" % base64.b64encode(simple_pdf(text)).decode()
+        return self.ts_query(op, TS_RICEVUTA, pdf)
+
+
+def simple_pdf(text):
+    """A one-page PDF showing one line of text."""
+    stream = "BT /F1 12 Tf 40 780 Td (%s) Tj ET" % text.replace("(", "[").replace(")", "]")
+    objects = ["<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+               "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>",
+               "<< /Length %d >>\nstream\n%s\nendstream" % (len(stream), stream),
+               "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>"]
+    out, offsets = "%PDF-1.4\n", []
+    for n, body in enumerate(objects, 1):
+        offsets.append(len(out))
+        out += "%d 0 obj\n%s\nendobj\n" % (n, body)
+    xref = len(out)
+    out += "xref\n0 %d\n0000000000 65535 f \n" % (len(objects) + 1) + "".join("%010d 00000 n \n" % o for o in offsets)
+    out += "trailer\n<< /Size %d /Root 1 0 R >>\nstartxref\n%d\n%%%%EOF\n" % (len(objects) + 1, xref)
+    return out.encode("latin-1")
+
 
 def main():
     parser = argparse.ArgumentParser()
@@ -411,10 +568,14 @@ def main():
     parser.add_argument("--cert")
     parser.add_argument("--key")
     parser.add_argument("--token", help="the TokenAuth NextFinance requests must carry")
+    parser.add_argument("--ts-user")
+    parser.add_argument("--ts-password", default="")
+    parser.add_argument("--ts-key", help="private key (PEM) of the certificate the routes encrypt PIN and fiscal codes with")
+    parser.add_argument("--ts-pin", default="")
     args = parser.parse_args()
     os.makedirs(args.dir, exist_ok=True)
     server = ThreadingHTTPServer(("127.0.0.1", args.port), Handler)
-    server.store, server.token = Store(args.dir), args.token
+    server.store, server.token, server.args = Store(args.dir), args.token, args
     if args.cert:
         context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
         context.load_cert_chain(args.cert, args.key)

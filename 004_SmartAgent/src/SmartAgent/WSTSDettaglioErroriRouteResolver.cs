@@ -98,6 +98,7 @@ namespace SmartAgent {
             catch(Exception) {
                 response.Status = 500;
                 response.Message = JsonConvert.SerializeObject(ERR_MSG_DEC_USER);
+                return response;
             }
             try {
                 //decodifica password
@@ -107,6 +108,7 @@ namespace SmartAgent {
             catch(Exception) {
                 response.Status = 500;
                 response.Message = JsonConvert.SerializeObject(ERR_MSG_DEC_PASSWORD);
+                return response;
             }
             try {
                 response.Status = 200;

@@ -96,6 +96,7 @@ namespace SmartAgent {
             catch(Exception) {
                 response.Status = 500;
                 response.Message = JsonConvert.SerializeObject(ERR_MSG_DEC_USER);
+                return response;
             }
             try {
                 //decodifica password
@@ -105,6 +106,7 @@ namespace SmartAgent {
             catch(Exception) {
                 response.Status = 500;
                 response.Message = JsonConvert.SerializeObject(ERR_MSG_DEC_PASSWORD);
+                return response;
             }
 
             try {
@@ -196,6 +198,9 @@ namespace SmartAgent {
                             break;
                         case 9:
                             xText1 = xDoc.CreateTextNode("File scartato in fase di accoglienza");
+                            break;
+                        default:
+                            xText1 = xDoc.CreateTextNode(e.stato.ToString());
                             break;
                     }
                     xElem1.AppendChild(xText1);
