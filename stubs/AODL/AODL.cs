@@ -72,7 +72,10 @@ namespace AODL.Document.SpreadsheetDocuments
             using (ZipFile zip = ZipFile.Read(template))
             using (MemoryStream content = new MemoryStream())
             {
-                XmlDoc.Save(content);
+                using (XmlWriter writer = XmlWriter.Create(content, new XmlWriterSettings { Encoding = new System.Text.UTF8Encoding(false) }))
+                {
+                    XmlDoc.Save(writer);
+                }
                 zip.UpdateEntry("content.xml", content.ToArray());
                 zip.Save(file);
             }

@@ -1,7 +1,7 @@
 // Stand-in for the fcx graphometric (tablet) signature SDK, a device that is not rebuilt: with only the members
-// QuatevioFEAHelper calls, it lets the signing and verifying code run and report. Signing "on the tablet" records,
-// for each field of the template (KeySearch), a signature in the file <pdf>.fcx.xml beside the PDF, with the PDF's
-// SHA-256 at signing time; verifying reads them back, and a signature is valid while the PDF is unchanged.
+// QuatevioFEAHelper calls, it lets the signing and verifying code run and report. Signing "on the tablet" appends to the
+// PDF, after its end, one comment line a field of the template (KeySearch) with the SHA-256 of the document as it was;
+// verifying reads them back, and a signature is valid while the document before them is unchanged.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -67,11 +67,13 @@ namespace fcx
             }
             Dictionary<string, string> options = parameters.Split(';').Select(p => p.Split(new[] { '=' }, 2)).Where(p => p.Length == 2)
                                                            .ToDictionary(p => p[0], p => p[1]);
-            string hash = fcxVerify.Hash(path);
-            new XElement("signatures", Memory.Template.Fields.Select(f => new XElement("signature",
-                new XAttribute("field", f.KeySearch), new XAttribute("signer", options.ContainsKey("ReaderName") ? options["ReaderName"] : ""),
-                new XAttribute("device", options.ContainsKey("AdvancedSignature.TabletModel") ? options["AdvancedSignature.TabletModel"] : ""),
-                new XAttribute("time", DateTime.Now.ToString("s")), new XAttribute("sha256", hash)))).Save(path + ".fcx.xml");
+            byte[] document = fcxVerify.Unsigned(File.ReadAllBytes(path));
+            string hash = fcxVerify.Hash(document);
+            string signer = options.ContainsKey("ReaderName") ? options["ReaderName"] : "";
+            string device = options.ContainsKey("AdvancedSignature.TabletModel") ? options["AdvancedSignature.TabletModel"] : "";
+            string signatures = string.Concat(Memory.Template.Fields.Select(f => fcxVerify.Marker + " field=" + f.KeySearch + " signer=" + signer +
+                " device=" + device + " time=" + DateTime.Now.ToString("s") + " sha256=" + hash + "\n"));
+            File.WriteAllBytes(path, document.Concat(System.Text.Encoding.ASCII.GetBytes("\n" + signatures)).ToArray());
             message = Memory.Template.Fields.Count + " firme apposte";
             return true;
         }
@@ -88,28 +90,40 @@ namespace fcx
 
         public List<fcxSignature> GetSignatures { get; } = new List<fcxSignature>();
 
+        internal const string Marker = "%fcx-signature";
+
         public void LoadFromFile(string path, string password)
         {
             GetSignatures.Clear();
-            string signatures = path + ".fcx.xml";
-            if (!File.Exists(path) || !File.Exists(signatures))
+            if (!File.Exists(path))
             {
-                LastErrorMessage = "Nessuna firma grafometrica nel documento";
+                LastErrorMessage = "Documento non trovato";
                 return;
             }
-            string hash = Hash(path);
-            GetSignatures.AddRange(XElement.Load(signatures).Elements("signature").Select(s => new fcxSignature
+            byte[] content = File.ReadAllBytes(path);
+            byte[] document = Unsigned(content);
+            string hash = Hash(document);
+            string[] lines = System.Text.Encoding.ASCII.GetString(content, document.Length, content.Length - document.Length).Split('\n');
+            GetSignatures.AddRange(lines.Where(l => l.StartsWith(Marker)).Select(l => new fcxSignature
             {
-                Validity = (string)s.Attribute("sha256") == hash ? fcx_SignatureValidity.fcx_SignatureValidity_Valid : fcx_SignatureValidity.fcx_SignatureValidity_Invalid
+                Validity = l.EndsWith(" sha256=" + hash) ? fcx_SignatureValidity.fcx_SignatureValidity_Valid : fcx_SignatureValidity.fcx_SignatureValidity_Invalid
             }));
-            LastErrorMessage = null;
+            LastErrorMessage = GetSignatures.Count == 0 ? "Nessuna firma grafometrica nel documento" : null;
         }
 
-        internal static string Hash(string path)
+        /// <summary>The document without the signature lines appended after it.</summary>
+        internal static byte[] Unsigned(byte[] content)
+        {
+            string text = System.Text.Encoding.ASCII.GetString(content);
+            int start = text.IndexOf("\n" + Marker, StringComparison.Ordinal);
+            return start < 0 ? content : content.Take(start).ToArray();
+        }
+
+        internal static string Hash(byte[] document)
         {
             using (SHA256 sha = SHA256.Create())
             {
-                return Convert.ToBase64String(sha.ComputeHash(File.ReadAllBytes(path)));
+                return Convert.ToBase64String(sha.ComputeHash(document));
             }
         }
     }

@@ -370,26 +370,37 @@ namespace iTextSharp.text.pdf
         PDF_A_1A, PDF_A_1B, PDF_A_2A, PDF_A_2B, PDF_A_2U, PDF_A_3A, PDF_A_3B, PDF_A_3U
     }
 
-    /// <summary>Writes a Document as PDF/A (PDFsharp's PDF/A, with its XMP metadata and output intent).</summary>
+    /// <summary>Writes a Document identified as PDF/A of the conformance level in its XMP metadata.</summary>
     public class PdfAWriter
     {
         private readonly Document document;
+        private readonly PdfAConformanceLevel conformanceLevel;
 
-        private PdfAWriter(Document document)
+        private PdfAWriter(Document document, PdfAConformanceLevel conformanceLevel)
         {
             this.document = document;
+            this.conformanceLevel = conformanceLevel;
         }
 
         public static PdfAWriter GetInstance(Document document, Stream output, PdfAConformanceLevel conformanceLevel)
         {
             document.Output = output;
-            document.Pdf.SetPdfA();
-            return new PdfAWriter(document);
+            return new PdfAWriter(document, conformanceLevel);
         }
 
-        /// <summary>PDFsharp writes the XMP metadata of a PDF/A document itself.</summary>
+        /// <summary>Adds the XMP metadata stream naming the PDF/A part and conformance.</summary>
         public void CreateXmpMetadata()
         {
+            string level = conformanceLevel.ToString();
+            string xmp = "<?xpacket begin=\"\ufeff\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?><x:xmpmeta xmlns:x=\"adobe:ns:meta/\"><rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\">" +
+                         "<rdf:Description rdf:about=\"\" xmlns:pdfaid=\"http://www.aiim.org/pdfa/ns/id/\"><pdfaid:part>" + level[6] + "</pdfaid:part>" +
+                         "<pdfaid:conformance>" + level[7] + "</pdfaid:conformance></rdf:Description></rdf:RDF></x:xmpmeta><?xpacket end=\"w\"?>";
+            Sharp.PdfDictionary metadata = new Sharp.PdfDictionary(document.Pdf);
+            metadata.Elements["/Type"] = new Sharp.PdfName("/Metadata");
+            metadata.Elements["/Subtype"] = new Sharp.PdfName("/XML");
+            metadata.CreateStream(System.Text.Encoding.UTF8.GetBytes(xmp));
+            document.Pdf.Internals.AddObject(metadata);
+            document.Pdf.Internals.Catalog.Elements["/Metadata"] = metadata.Reference;
         }
 
         public void SetFullCompression()

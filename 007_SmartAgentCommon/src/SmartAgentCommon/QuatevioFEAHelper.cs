@@ -201,6 +201,10 @@ namespace SmartAgentCommon
                         resultStatus = false;
                     }
                 }
+                else
+                {
+                    resultStatus = false;
+                }
                 
             }
             catch (Exception anyException)
