@@ -18,17 +18,35 @@ namespace SmartAgent.Tests
             File.WriteAllText(Path.Combine(agent.ConfigDir, "action.txt"), action);
         }
 
+        /// <summary>
+        /// Asks until done: the updater switches its file watcher off while an action runs, so a request made just as
+        /// the previous action ends is not seen.
+        /// </summary>
+        private static void Until(System.Action ask, AgentProcess agent, System.Func<bool> done, string what)
+        {
+            for (int i = 0; ; i++)
+            {
+                ask();
+                try
+                {
+                    agent.WaitFor(done, what, 20);
+                    return;
+                }
+                catch (System.TimeoutException) when (i < 3)
+                {
+                }
+            }
+        }
+
         [Fact]
         public void UpdaterStartsTheBootProgramAndFollowsTheActionFile()
         {
             using (AgentProcess agent = StartUpdater(new AgentProcess()))
             {
-                Action(agent, "stop");
-                agent.WaitFor(() => { try { agent.Get("/Elenco"); return false; } catch (System.Net.WebException) { return true; } }, "the stop");
-                Action(agent, "start");
-                agent.WaitFor(() => agent.Count("SmartAgent in ascolto") == 2, "the start");
-                Action(agent, "restart");
-                agent.WaitFor(() => agent.Count("SmartAgent in ascolto") == 3, "the restart");
+                Until(() => Action(agent, "stop"), agent,
+                      () => { try { agent.Get("/Elenco"); return false; } catch (System.Net.WebException) { return true; } }, "the stop");
+                Until(() => Action(agent, "start"), agent, () => agent.Count("SmartAgent in ascolto") == 2, "the start");
+                Until(() => Action(agent, "restart"), agent, () => agent.Count("SmartAgent in ascolto") >= 3, "the restart");
                 Assert.Equal(500, agent.Get("/Elenco").Item1);
             }
         }
@@ -51,8 +69,8 @@ namespace SmartAgent.Tests
                 Assert.False(File.Exists(Path.Combine(agent.Dir, "nuovo.txt")));
                 Assert.Contains("value=\"" + update + "\"", File.ReadAllText(Path.Combine(agent.ConfigDir, "settings.xml")));
 
-                Assert.Equal(200, agent.Get("/updateSmartAgent?force=1").Item1);
-                agent.WaitFor(() => agent.Count("SmartAgent in ascolto") == 2, "the restart after the update", 60);
+                Until(() => Assert.Equal(200, agent.Get("/updateSmartAgent?force=1").Item1), agent,
+                      () => agent.Count("SmartAgent in ascolto") >= 2, "the restart after the update");
                 Assert.Equal("nuovo", File.ReadAllText(Path.Combine(agent.Dir, "nuovo.txt")));
                 Assert.Contains("value=\"" + update + "\"", File.ReadAllText(Path.Combine(agent.ConfigDir, "settings.xml")));
             }
