@@ -57,7 +57,16 @@ namespace SmartAgent.Tests
         {
             Task<Tuple<int, string>> call = Http.Background(() => agent.Get("/Scanner?forceclose=1&quality=90&" + query));
             Desktop.Click(agent, "Scan");
-            Assert.True(call.Wait(60000));
+            // A click on a window just shown may be lost: click again while the window is still shown.
+            for (int i = 0; i < 20 && !call.Wait(3000); i++)
+            {
+                string window = Desktop.Xdotool("search --onlyvisible --name \"^Scan$\"");
+                if (window != "")
+                {
+                    Desktop.Xdotool("mousemove --window " + window.Split('\n').Last() + " 5 5 click 1");
+                }
+            }
+            Assert.True(call.Wait(0));
             return call.Result;
         }
 
