@@ -110,7 +110,7 @@ namespace SmartAgent.Tests
         {
             var ran = agent.Get("/ShellExec?cmd=record&procname=none-running&arg_user=bob&args=" + Q("x y"));
             Assert.Equal(Tuple.Create(201, "\"Processo eseguito\""), ran);
-            agent.WaitFor(() => File.Exists(fixture.Record), "the command");
+            agent.WaitFor(() => File.Exists(fixture.Record) && File.ReadAllText(fixture.Record).EndsWith("\n"), "the command");
             Assert.Equal("-user bob x y", File.ReadAllText(fixture.Record).Trim());
 
             Assert.Equal(Tuple.Create(412, "\"Comando non configurato\""), agent.Get("/ShellExec?cmd=other&procname=x"));
