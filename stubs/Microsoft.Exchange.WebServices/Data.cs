@@ -19,13 +19,13 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public enum Importance { Low, Normal, High }
 
-    public enum SendInvitationsMode { SendToNone, SendOnlyToAll, SendToAllAndSaveCopy }
+    public enum SendInvitationsMode { SendToNone }
 
-    public enum ConflictResolutionMode { NeverOverwrite, AutoResolve, AlwaysOverwrite }
+    public enum ConflictResolutionMode { AlwaysOverwrite }
 
     public enum WellKnownFolderName { Calendar }
 
-    public enum UserConfigurationProperties { Id, Dictionary, XmlData, BinaryData, All }
+    public enum UserConfigurationProperties { All }
 
     public class ExchangeCredentials
     {

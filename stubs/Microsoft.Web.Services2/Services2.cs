@@ -118,7 +118,7 @@ namespace Microsoft.Web.Services2.Dime
 {
     public enum TypeFormat
     {
-        Unchanged, MediaType, AbsoluteUri, Unknown, None
+        MediaType
     }
 
     public class DimeAttachment
@@ -130,7 +130,6 @@ namespace Microsoft.Web.Services2.Dime
                 throw new FileNotFoundException("File non trovato", path);
             }
             Type = type;
-            TypeFormat = typeFormat;
             Path = path;
             Id = "uuid:" + Guid.NewGuid();
         }
@@ -138,8 +137,6 @@ namespace Microsoft.Web.Services2.Dime
         public string Id { get; }
 
         public string Type { get; }
-
-        public TypeFormat TypeFormat { get; }
 
         public string Path { get; }
     }

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace WIA
 {
-    public enum WiaDeviceType { UnspecifiedDeviceType, ScannerDeviceType, CameraDeviceType, VideoDeviceType }
+    public enum WiaDeviceType { ScannerDeviceType }
 
     public class Property
     {

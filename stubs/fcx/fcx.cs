@@ -11,11 +11,11 @@ using System.Xml.Linq;
 
 namespace fcx
 {
-    public enum fcx_action { fcx_action_sign, fcx_action_verify }
+    public enum fcx_action { fcx_action_sign }
 
-    public enum fcx_mode { fcx_mode_singlefile, fcx_mode_folder }
+    public enum fcx_mode { fcx_mode_singlefile }
 
-    public enum fcx_SignatureValidity { fcx_SignatureValidity_Unknown, fcx_SignatureValidity_Valid, fcx_SignatureValidity_Invalid }
+    public enum fcx_SignatureValidity { fcx_SignatureValidity_Valid, fcx_SignatureValidity_Invalid }
 
     public class fcxTemplateField
     {

@@ -367,7 +367,7 @@ namespace iTextSharp.text.pdf
 
     public enum PdfAConformanceLevel
     {
-        PDF_A_1A, PDF_A_1B, PDF_A_2A, PDF_A_2B, PDF_A_2U, PDF_A_3A, PDF_A_3B, PDF_A_3U
+        PDF_A_3B
     }
 
     /// <summary>Writes a Document identified as PDF/A of the conformance level in its XMP metadata.</summary>

@@ -32,18 +32,6 @@ namespace Sostitutiva.Forms
             AddRow(5, "Password FTP", txtFtpPassword);
             AddRow(6, "", chkFtpSecure);
             AddRow(7, "Cartella di output", txtOutputFolder);
-            Button btnBrowse = new Button { Text = "...", Location = new Point(380, 10 + 7 * 32), Size = new Size(30, 23) };
-            btnBrowse.Click += (sender, e) =>
-            {
-                using (FolderBrowserDialog dialog = new FolderBrowserDialog { SelectedPath = txtOutputFolder.Text })
-                {
-                    if (dialog.ShowDialog(this) == DialogResult.OK)
-                    {
-                        txtOutputFolder.Text = dialog.SelectedPath;
-                    }
-                }
-            };
-            Controls.Add(btnBrowse);
             Button btnOk = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(330, 275) };
             Controls.Add(btnOk);
             AcceptButton = btnOk;

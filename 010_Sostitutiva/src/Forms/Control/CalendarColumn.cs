@@ -11,19 +11,6 @@ namespace Sostitutiva.Forms.Control
         public CalendarColumn() : base(new CalendarCell())
         {
         }
-
-        public override DataGridViewCell CellTemplate
-        {
-            get { return base.CellTemplate; }
-            set
-            {
-                if (value != null && !(value is CalendarCell))
-                {
-                    throw new InvalidCastException("La colonna accetta solo celle di tipo CalendarCell.");
-                }
-                base.CellTemplate = value;
-            }
-        }
     }
 
     /// <summary>
