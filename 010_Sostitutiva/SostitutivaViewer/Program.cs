@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Windows.Forms;
 using Sostitutiva.Forms;
 using Sostitutiva.Model;
 
@@ -19,7 +18,8 @@ namespace SostitutivaViewer
             SostitutivaDataAndConfiguration sdc = SostitutivaDataAndConfiguration.Restore(filename);
             sdc.Filename = filename;
             sdc.AbsoluteOutputFolder = Path.GetDirectoryName(filename);
-            Application.Run(new SostitutivaMain(sdc, true, false));
+            // Shown as a dialog, as the agent shows it: its "Annulla" closes it by setting DialogResult.
+            new SostitutivaMain(sdc, true, false).ShowDialog();
         }
     }
 }

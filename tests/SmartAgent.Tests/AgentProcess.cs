@@ -130,6 +130,26 @@ namespace SmartAgent.Tests
             }
         }
 
+        /// <summary>
+        /// Asks until done, at most four times: a program's watcher may not see a request made while it is off (the
+        /// updater's while an action runs) or not yet armed (the boot's hot update).
+        /// </summary>
+        public void Until(Action ask, Func<bool> done, string what)
+        {
+            for (int i = 0; ; i++)
+            {
+                ask();
+                try
+                {
+                    WaitFor(done, what, 20);
+                    return;
+                }
+                catch (TimeoutException) when (i < 3)
+                {
+                }
+            }
+        }
+
         public int Count(string text)
         {
             string all = Output;

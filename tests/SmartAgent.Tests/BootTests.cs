@@ -1,5 +1,4 @@
 using System.IO;
-using System.Threading;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -120,10 +119,9 @@ namespace SmartAgent.Tests
                 agent.Start();
 
                 Assert.Equal("from update", File.ReadAllText(Path.Combine(agent.Dir, "extra.txt")));
-                agent.WaitFor(() => agent.Output.Contains("ListenForUpdatePath"), "the watcher");
-                Thread.Sleep(500);
-                File.WriteAllText(Path.Combine(update, "new.txt"), "x");
-                agent.WaitFor(() => agent.Count("SmartAgent in ascolto") == 2, "the hot update's reboot");
+                int written = 0;
+                agent.Until(() => File.WriteAllText(Path.Combine(update, "new" + written++ + ".txt"), "x"),
+                            () => agent.Count("SmartAgent in ascolto") >= 2, "the hot update's reboot");
                 Assert.Contains("Prepare for updating.", agent.Output);
                 Assert.Equal(200, agent.Get("/Elenco?folder=" + agent.Dir + "&filter=*.none").Item1);
             }

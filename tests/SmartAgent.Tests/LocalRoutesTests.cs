@@ -189,6 +189,9 @@ namespace SmartAgent.Tests
         {
             Assert.Equal("\"" + agent.Dir + "\"", ChooseFolder("OK"));
             Assert.Equal("\"\"", ChooseFolder("Cancel"));
+            // A form that fails on its own thread is answered, and the agent goes on serving.
+            Assert.Equal(500, agent.Get("/OpenFolderDialog?initialdirectory=" + agent.Dir + "&title=Cartella&parent_hwnd=abc").Item1);
+            Assert.Equal(200, agent.Get("/Elenco?folder=" + agent.Dir + "&filter=*.none").Item1);
         }
 
         private string ChooseFolder(string button)

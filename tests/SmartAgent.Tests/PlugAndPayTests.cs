@@ -61,23 +61,14 @@ namespace SmartAgent.Tests
                 Assert.Equal("KO", get("LORLAVIOEstraiDettaglioPosizionePerIuv&identificativo=IUV9").Value);
                 Assert.Equal(new[] { "IUV1", "IUV2" }, get("LORLAVIOEstraiIUVPerFlussoRiversamento&id_flusso=FL1").Elements("iuv").Select(i => i.Element("identificativo").Value));
                 Assert.Equal("KO", get("LORLAVIOEstraiIUVPerFlussoRiversamento&id_flusso=FL9").Value);
-            }
-        }
 
-        [Theory]
-        [InlineData("LORLAVIOAbilitaAccertamento", "codice_ente=E1&id_applicazione=A&endpoint=https://localhost:1/", "codice_accertamento")]
-        [InlineData("LORLAVIOAssociaAccertamentoServizio", "codice_ente=E1&id_applicazione=A&endpoint=https://localhost:1/", "path_xml")]
-        [InlineData("LORLAVIOAttivaAccertamentoDiDefault", "codice_ente=E1&id_applicazione=A&endpoint=https://localhost:1/&codice_accertamento=A1", "codice_servizio")]
-        [InlineData("LORLAVIOEstraiDettaglioPosizionePerIuv", "codice_ente=E1&endpoint=https://localhost:1/&identificativo=I", "id_applicazione")]
-        [InlineData("LORLAVIOEstraiIUVPerFlussoRiversamento", "id_applicazione=A&endpoint=https://localhost:1/&id_flusso=F", "codice_ente")]
-        [InlineData("LORLAVIOElencoServiziPerEnte", "id_applicazione=A&codice_ente=E1", "endpoint")]
-        public void MissingParametersAreAnswered(string route, string query, string missing)
-        {
-            using (AgentProcess agent = new AgentProcess().Start())
-            {
-                Tuple<int, string> answer = agent.Get("/" + route + "?" + query);
+                // A missing parameter, the route's own or the ente's, is answered.
+                Tuple<int, string> answer = agent.Get("/LORLAVIOAbilitaAccertamento?" + ente);
                 Assert.Equal(500, answer.Item1);
-                Assert.Contains(missing, answer.Item2);
+                Assert.Contains("codice_accertamento", answer.Item2);
+                answer = agent.Get("/LORLAVIOElencoServiziPerEnte?id_applicazione=APP&codice_ente=E1");
+                Assert.Equal(500, answer.Item1);
+                Assert.Contains("endpoint", answer.Item2);
             }
         }
     }

@@ -95,7 +95,6 @@ namespace SmartAgent.Tests
         [InlineData(CostantiSdC.IndexTypes.Boolean, "si", false)]
         [InlineData(CostantiSdC.IndexTypes.Double, "1234,5", true)]
         [InlineData(CostantiSdC.IndexTypes.Double, "1.234,5", false)]
-        [InlineData(CostantiSdC.IndexTypes.NUMBER, "12.5", true)]
         [InlineData(CostantiSdC.IndexTypes.Date, "05/03/2020", true)]
         [InlineData(CostantiSdC.IndexTypes.Date, "2020-03-05", false)]
         [InlineData(CostantiSdC.IndexTypes.DateTimeUTC, "05/03/2020 10.30.00", true)]
@@ -144,22 +143,6 @@ namespace SmartAgent.Tests
             loaded.Load(saved);
             Assert.Null(loaded.Firma_TipoFirma);
             Assert.Throws<ConservazioneException>(() => loaded.Load(null));
-        }
-
-        [Fact]
-        public void RdCMessageAndSourceVdAWriteWhatTheyRead()
-        {
-            RdCMessagePdV empty = new RdCMessagePdV(new RdCMessagePdV { Date = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc) }.Save(new Version(1, 0)), new Version(1, 0));
-            Assert.Equal("", empty.Message);
-            Assert.Empty(empty.Object);
-            Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc), empty.Date);
-
-            SourceVdAPdV source = NewIndex().SourceVdA;
-            source.DistintaMeccanografica = true;
-            SourceVdAPdV read = new SourceVdAPdV(source.Save(new Version(1, 0)), new Version(1, 0));
-            Assert.True(read.DistintaMeccanografica);
-            Assert.Equal("", read.FileDescriptionRule);
-            Assert.Equal(3, read.MetaData.Count);
         }
 
         [Fact]

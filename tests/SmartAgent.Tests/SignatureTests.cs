@@ -141,12 +141,17 @@ namespace SmartAgent.Tests
         public void Fattura4PABundleMadeByCreaOpensWithApri()
         {
             string root = Path.Combine(fixture.Certs, "invio");
-            Directory.CreateDirectory(Path.Combine(root, "SUP"));
-            File.WriteAllText(Path.Combine(root, "SUP", "fattura.xml"), "<fattura/>");
-            File.WriteAllText(Path.Combine(root, "SUP", "SUP.xml"), "<supporto/>");
-            var made = agent.Get("/Fattura4PACreaSupportoFTP?path=" + root + "/&supportname=SUP&filelist=fattura.xml&certpwd=pwd&encoding=1" +
-                "&signkeypath=" + fixture.Cert("sig.pem") + "&cryptkeypath=" + fixture.Cert("rec.pem") + "&cryptcertpath=" + fixture.Cert("rec.crt"));
-            Assert.Equal(Tuple.Create(200, JsonConvert.SerializeObject(Path.Combine(root, "SUP.zip"))), made);
+            foreach (string support in new[] { "SUP", "ERR" })
+            {
+                Directory.CreateDirectory(Path.Combine(root, support));
+                File.WriteAllText(Path.Combine(root, support, "fattura.xml"), "<fattura/>");
+                File.WriteAllText(Path.Combine(root, support, support + ".xml"), "<supporto/>");
+            }
+            string crea = "/Fattura4PACreaSupportoFTP?path=" + root + "/&supportname=SUP&filelist=fattura.xml&certpwd=pwd&encoding=1" +
+                "&signkeypath=" + fixture.Cert("sig.pem") + "&cryptkeypath=" + fixture.Cert("rec.pem") + "&cryptcertpath=" + fixture.Cert("rec.crt");
+            Assert.Equal(Tuple.Create(200, JsonConvert.SerializeObject(Path.Combine(root, "SUP.zip"))), agent.Get(crea));
+            // A wrong certpwd: openssl fails, and the empty .p7m it leaves is not taken for a signature.
+            Assert.Equal(Tuple.Create(500, "\"Errore di firma del file\""), agent.Get(crea.Replace("SUP", "ERR").Replace("certpwd=pwd", "certpwd=sbagliata")));
 
             string inbox = Path.Combine(fixture.Certs, "ricevuto");
             Directory.CreateDirectory(inbox);

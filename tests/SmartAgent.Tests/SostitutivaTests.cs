@@ -14,7 +14,7 @@ namespace SmartAgent.Tests
     [Collection("Desktop")]
     public class SostitutivaTests
     {
-        /// <summary>A session folder with data.xml for two documents; returns the session folder.</summary>
+        /// <summary>A session folder with data.xml for two documents (Doc1.pdf, Doc2.pdf); returns the session folder.</summary>
         private static string NewSession(string root, string output, string extra)
         {
             string docs = Path.Combine(root, "docs");
@@ -24,12 +24,12 @@ namespace SmartAgent.Tests
             string records = "";
             for (int i = 1; i <= 2; i++)
             {
-                File.WriteAllText(Path.Combine(docs, "doc" + i + ".pdf"), "documento " + i);
+                File.WriteAllText(Path.Combine(docs, "Doc" + i + ".pdf"), "documento " + i);
                 records += "<Record><Fields>" +
                     "<Field><Name>Numero</Name><Id>1</Id><Type>Integer</Type><Value xsi:type=\"xsd:int\">" + i + "</Value></Field>" +
                     "<Field><Name>Data</Name><Id>2</Id><Type>Date</Type><Value xsi:type=\"xsd:dateTime\">2026-12-0" + i + "T00:00:00</Value></Field>" +
                     "<Field><Name>Cliente</Name><Id>3</Id><Type>String</Type><Value xsi:type=\"xsd:string\">cliente " + i + "</Value></Field>" +
-                    "</Fields><File>" + Path.Combine(docs, "doc" + i + ".pdf") + "</File></Record>";
+                    "</Fields><File>" + Path.Combine(docs, "Doc" + i + ".pdf") + "</File></Record>";
             }
             string user = "<Name>Mario</Name><Surname>Rossi</Surname><TaxCode>RSSMRA80A01H501U</TaxCode><Role>{0}</Role>";
             File.WriteAllText(Path.Combine(session, "data.xml"),
@@ -67,6 +67,7 @@ namespace SmartAgent.Tests
                     { UseShellExecute = false });
                 try
                 {
+                    StubProcess.WaitForPort(ftpPort, "pyftpdlib");
                     Assert.Contains("<Name>Fatture</Name>", agent.Get("/SostitutivaFamilies").Item2);
                     Assert.Equal(Tuple.Create(500, "\"La directory /nessuna non esiste.\""), agent.Get("/Sostitutiva?path=/nessuna"));
                     Assert.Equal(Tuple.Create(500, "\"File data.xml non trovato.\""), agent.Get("/Sostitutiva?path=" + signatures.Certs));
@@ -83,7 +84,7 @@ namespace SmartAgent.Tests
                     Assert.Equal(Tuple.Create(200, "\"\""), call.Result);
 
                     Assert.Contains("<Description>Sessione di prova</Description>", File.ReadAllText(Path.Combine(output, "notSigned.xml")));
-                    Assert.Equal(2, Directory.GetFiles(Path.Combine(output, "files")).Length);
+                    Assert.Equal(new[] { "Doc1.pdf", "Doc2.pdf" }, Directory.GetFiles(Path.Combine(output, "files")).Select(f => f.Substring(f.Length - 8)).OrderBy(f => f));
                     Assert.Contains("RSSMRA80A01H501U", agent.Get("/SmartCardSignersInfo?mode=2&data=&source=" + Path.Combine(output, "signed.p7m")).Item2);
                     Assert.True(File.Exists(Path.Combine(output, "SostitutivaViewer.exe")) && File.Exists(Path.Combine(output, "SmartAgentCommon.dll")));
                     Assert.Single(Directory.GetFiles(ftpRoot, "*.zip"));
@@ -100,7 +101,7 @@ namespace SmartAgent.Tests
             }
         }
 
-        /// <summary>The viewer in the output folder: MD5 check, OK and then an error once a file changes.</summary>
+        /// <summary>The viewer in the output folder: MD5 check, OK and then an error once a file changes; Annulla closes it.</summary>
         private static void Viewer(AgentProcess agent, string output)
         {
             using (Process viewer = Process.Start(new ProcessStartInfo("mono", "SostitutivaViewer.exe") { WorkingDirectory = output, UseShellExecute = false }))
@@ -115,10 +116,16 @@ namespace SmartAgent.Tests
                     File.AppendAllText(Directory.GetFiles(Path.Combine(output, "files")).First(), "modificato");
                     Desktop.Click(agent, "Controlla MD5");
                     Desktop.Window(agent, "Errore");
+                    Desktop.Dismiss(agent, "OK");
+                    Desktop.Click(agent, "Annulla");
+                    Assert.True(viewer.WaitForExit(30000));
                 }
                 finally
                 {
-                    viewer.Kill();
+                    if (!viewer.HasExited)
+                    {
+                        viewer.Kill();
+                    }
                 }
             }
         }

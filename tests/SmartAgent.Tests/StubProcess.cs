@@ -29,6 +29,12 @@ namespace SmartAgent.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             });
+            WaitForPort(port, "stub " + script);
+        }
+
+        /// <summary>Waits until a server started for a test takes connections on its port.</summary>
+        public static void WaitForPort(int port, string what)
+        {
             for (int i = 0; i < 100; i++)
             {
                 try
@@ -43,7 +49,7 @@ namespace SmartAgent.Tests
                     Thread.Sleep(100);
                 }
             }
-            throw new TimeoutException("stub " + script + " not listening");
+            throw new TimeoutException(what + " not listening");
         }
 
         public int Port { get; }

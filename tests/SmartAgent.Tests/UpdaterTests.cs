@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using Xunit;
 
 namespace SmartAgent.Tests
@@ -18,41 +19,31 @@ namespace SmartAgent.Tests
             File.WriteAllText(Path.Combine(agent.ConfigDir, "action.txt"), action);
         }
 
-        /// <summary>
-        /// Asks until done: the updater switches its file watcher off while an action runs, so a request made just as
-        /// the previous action ends is not seen.
-        /// </summary>
-        private static void Until(System.Action ask, AgentProcess agent, System.Func<bool> done, string what)
-        {
-            for (int i = 0; ; i++)
-            {
-                ask();
-                try
-                {
-                    agent.WaitFor(done, what, 20);
-                    return;
-                }
-                catch (System.TimeoutException) when (i < 3)
-                {
-                }
-            }
-        }
-
         [Fact]
         public void UpdaterStartsTheBootProgramAndFollowsTheActionFile()
         {
             using (AgentProcess agent = StartUpdater(new AgentProcess()))
             {
-                Until(() => Action(agent, "stop"), agent,
-                      () => { try { agent.Get("/Elenco"); return false; } catch (System.Net.WebException) { return true; } }, "the stop");
-                Until(() => Action(agent, "start"), agent, () => agent.Count("SmartAgent in ascolto") == 2, "the start");
-                Until(() => Action(agent, "restart"), agent, () => agent.Count("SmartAgent in ascolto") >= 3, "the restart");
+                agent.Until(() => Action(agent, "stop"),
+                            () => { try { agent.Get("/Elenco"); return false; } catch (System.Net.WebException) { return true; } }, "the stop");
+                agent.Until(() => Action(agent, "start"), () => agent.Count("SmartAgent in ascolto") == 2, "the start");
+                agent.Until(() => Action(agent, "restart"), () => agent.Count("SmartAgent in ascolto") >= 3, "the restart");
                 Assert.Equal(500, agent.Get("/Elenco").Item1);
             }
         }
 
+        /// <summary>Makes a copy of the boot program a newer build: its ProductVersion 1.0.0 becomes 1.0.1.</summary>
+        private static void MakeNewer(string exe)
+        {
+            Encoding bytes = Encoding.GetEncoding("iso-8859-1");
+            string text = bytes.GetString(File.ReadAllBytes(exe));
+            string version = bytes.GetString(Encoding.Unicode.GetBytes("ProductVersion\01.0.0"));
+            Assert.Contains(version, text);
+            File.WriteAllBytes(exe, bytes.GetBytes(text.Replace(version, bytes.GetString(Encoding.Unicode.GetBytes("ProductVersion\01.0.1")))));
+        }
+
         [Fact]
-        public void UpdateSmartAgentRouteMakesTheUpdaterCopyTheUpdateAndRestart()
+        public void UpdateSmartAgentRouteAnswersThenTheUpdaterCopiesANewerBuildAndRestarts()
         {
             using (AgentProcess agent = new AgentProcess())
             {
@@ -62,17 +53,21 @@ namespace SmartAgent.Tests
                 File.WriteAllText(Path.Combine(update, "nuovo.txt"), "nuovo");
                 File.WriteAllText(Path.Combine(update, "Config", "settings.xml"), "<settings/>");
                 StartUpdater(agent);
+                System.Tuple<int, string> ok = System.Tuple.Create(200, "\"OK\"");
 
-                // The same version: nothing to update.
-                Assert.Equal(200, agent.Get("/updateSmartAgent?updatePath=" + update).Item1);
-                agent.WaitFor(() => agent.Output.Contains("Nessun aggiornamento"), "the version check");
-                Assert.False(File.Exists(Path.Combine(agent.Dir, "nuovo.txt")));
-                Assert.Contains("value=\"" + update + "\"", File.ReadAllText(Path.Combine(agent.ConfigDir, "settings.xml")));
-
-                Until(() => Assert.Equal(200, agent.Get("/updateSmartAgent?force=1").Item1), agent,
-                      () => agent.Count("SmartAgent in ascolto") >= 2, "the restart after the update");
+                // A newer build: the caller has its answer before the updater stops the agent.
+                MakeNewer(Path.Combine(update, "SmartAgentBoot.exe"));
+                agent.Until(() => Assert.Equal(ok, agent.Get("/updateSmartAgent?updatePath=" + update)),
+                            () => agent.Count("SmartAgent in ascolto") >= 2, "the restart after the update");
                 Assert.Equal("nuovo", File.ReadAllText(Path.Combine(agent.Dir, "nuovo.txt")));
                 Assert.Contains("value=\"" + update + "\"", File.ReadAllText(Path.Combine(agent.ConfigDir, "settings.xml")));
+
+                // Now the same version: nothing to update.
+                agent.Until(() => Assert.Equal(ok, agent.Get("/updateSmartAgent")), () => agent.Output.Contains("Nessun aggiornamento"), "the version check");
+
+                // Forced, the same version is copied again.
+                File.WriteAllText(Path.Combine(update, "forzato.txt"), "forzato");
+                agent.Until(() => Action(agent, "forceupdate"), () => File.Exists(Path.Combine(agent.Dir, "forzato.txt")), "the forced update");
             }
         }
 

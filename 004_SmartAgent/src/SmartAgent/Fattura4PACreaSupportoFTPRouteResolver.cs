@@ -267,7 +267,7 @@ namespace SmartAgent
                 pInfo.Arguments = args;
                 Process process = Process.Start(pInfo);
                 process.WaitForExit();
-                if (File.Exists(signP7MPath))
+                if (process.ExitCode == 0 && File.Exists(signP7MPath))
                 {
                     Console.WriteLine(" *** OPENSSL SIGNED!");
                 }
@@ -291,7 +291,7 @@ namespace SmartAgent
                 pInfo.Arguments = args;
                 process = Process.Start(pInfo);
                 process.WaitForExit();
-                if (File.Exists(cryptP7MPath))
+                if (process.ExitCode == 0 && File.Exists(cryptP7MPath))
                 {
                     Console.WriteLine(" *** OPENSSL CRYPTED!");
                 }

@@ -44,8 +44,17 @@ namespace SmartAgent
 
         private void ShowForm(ISmartAgent agent, string pathPartenza, string titolo, string sParentHwnd)
         {
+            Exception error = null;
             Thread thread = new Thread(() => {
-                Application.Run(new OpenFolderForm(SetResponse, pathPartenza, titolo, sParentHwnd));
+                try
+                {
+                    Application.Run(new OpenFolderForm(SetResponse, pathPartenza, titolo, sParentHwnd));
+                }
+                catch (Exception e)
+                {
+                    // Raised again below, so that SendResponse answers it.
+                    error = e;
+                }
             });
             thread.TrySetApartmentState(ApartmentState.STA);
             thread.Start();
@@ -62,6 +71,8 @@ namespace SmartAgent
 
             Thread.Sleep(1);
             thread.Join();
+            if (error != null)
+                throw error;
         }
 
 

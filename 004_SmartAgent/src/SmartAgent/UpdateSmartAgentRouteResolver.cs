@@ -3,17 +3,20 @@ using SmartAgentCommon;
 using SmartAgentCommonCore;
 using SmartAgentUpdater;
 using System.Net;
+using System.Threading;
 
 namespace SmartAgent
 {
     /// <summary>
     /// Route /updateSmartAgent: asks the running updater, through its action file, to update the agent from
-    /// updatePath (saved in settings.xml when given), always when force=1.
+    /// updatePath (saved in settings.xml when given).
     /// </summary>
     public class UpdateSmartAgentRouteResolver : BaseRouteResolver, IRouteResolver
     {
         private const string PARAMETRO_UPDATE_PATH = "updatePath";
-        private const string PARAMETRO_FORCE = "force";
+
+        // The updater stops this agent as soon as it reads the action: it is written once the answer has gone out.
+        private const int ACTION_DELAY_MS = 1000;
 
         public RouteResolverResponse SendResponse(ISmartAgent agent, HttpListenerContext context)
         {
@@ -22,7 +25,11 @@ namespace SmartAgent
             {
                 new SettingsManager().SetUpdatePath(updatePath);
             }
-            new Updater().SetAction(context.Request.QueryString.Get(PARAMETRO_FORCE) == "1" ? "forceupdate" : "update");
+            new Thread(() =>
+            {
+                Thread.Sleep(ACTION_DELAY_MS);
+                new Updater().SetAction("update");
+            }) { IsBackground = true }.Start();
             return new RouteResolverResponse((int)HttpStatusCode.OK, JsonConvert.SerializeObject("OK"));
         }
     }

@@ -147,8 +147,8 @@ namespace Sostitutiva.Model
             if (String.IsNullOrEmpty(toPath)) throw new ArgumentNullException("toPath");
 
             
-            Uri fromUri = new Uri(fromPath.ToLower());
-            Uri toUri = new Uri(toPath.ToLower());
+            Uri fromUri = new Uri(fromPath);
+            Uri toUri = new Uri(toPath);
 
             if (fromUri.Scheme != toUri.Scheme) { return toPath; } // path can't be made relative.
 
