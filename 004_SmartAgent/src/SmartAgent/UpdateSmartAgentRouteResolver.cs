@@ -15,7 +15,7 @@ namespace SmartAgent
     {
         private const string PARAMETRO_UPDATE_PATH = "updatePath";
 
-        // The updater stops this agent as soon as it reads the action: it is written once the answer has gone out.
+        // The updater stops this agent as soon as it reads the action: it is written a second later, after the answer.
         private const int ACTION_DELAY_MS = 1000;
 
         public RouteResolverResponse SendResponse(ISmartAgent agent, HttpListenerContext context)
