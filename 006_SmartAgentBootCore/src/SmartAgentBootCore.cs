@@ -50,6 +50,7 @@ namespace SmartAgentBootCore
             String currentConfigPath = startUpPath + Path.DirectorySeparatorChar + ConfigurationManager.AppSettings[CONFIG_KEY_PATH_CONFIG] + Path.DirectorySeparatorChar;
             String updatePath = ConfigurationManager.AppSettings["PathUpdate"] + Path.DirectorySeparatorChar;
 
+            ListenerConfiguration.Current.PropertyChanged -= new PropertyChangedEventHandler(ListenerConfiguration_PropertyChanged);
             ListenerConfiguration.Current.PropertyChanged += new PropertyChangedEventHandler(ListenerConfiguration_PropertyChanged);
 
             Assembly agentAssembly = null;
@@ -194,7 +195,7 @@ namespace SmartAgentBootCore
                 agent.RequestStop();
                 while (agent.IsAlive()) { Thread.Sleep(500); }
                 Thread.Sleep(1000);
-                BootStrap();
+                BootStrap(agent.service);
                 SmartAgentUtils.WriteLog( "Update Completed.", LogType);
                 internalStatus = InternalStatus.UPDATED;
             }
@@ -211,7 +212,6 @@ namespace SmartAgentBootCore
 
                 String remoteFileName = updatePath +
                                         ConfigurationManager.AppSettings[CONFIG_RELATIVE_ASSEMBLY_PATH] +
-                                        CONFIG_RELATIVE_ASSEMBLY_PATH +
                                         Path.DirectorySeparatorChar +
                                         ConfigurationManager.AppSettings[CONFIG_KEY_PATH_CONFIG] +
                                         Path.DirectorySeparatorChar +
@@ -242,7 +242,6 @@ namespace SmartAgentBootCore
 
                 String remoteFileName = updatePath +
                                         ConfigurationManager.AppSettings[CONFIG_RELATIVE_ASSEMBLY_PATH] +
-                                        CONFIG_RELATIVE_ASSEMBLY_PATH +
                                         Path.DirectorySeparatorChar +
                                         ConfigurationManager.AppSettings[CONFIG_KEY_PATH_CONFIG] +
                                         Path.DirectorySeparatorChar +

@@ -110,8 +110,8 @@ namespace SmartAgent.Tests
             using (AgentProcess agent = new AgentProcess())
             {
                 string update = Path.Combine(agent.Dir, "update");
-                Directory.CreateDirectory(Path.Combine(update, "Assembly", "Config"));
-                File.WriteAllText(Path.Combine(update, "Assembly", "Config", "External.txt"), "extra.txt\n");
+                Directory.CreateDirectory(Path.Combine(update, "Config"));
+                File.WriteAllText(Path.Combine(update, "Config", "External.txt"), "extra.txt\n");
                 File.WriteAllText(Path.Combine(update, "extra.txt"), "from update");
                 agent.SetAppSetting("PathUpdate", update);
                 agent.SetAppSetting("UpdateAssemblies", "true");
