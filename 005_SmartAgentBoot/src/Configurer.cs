@@ -127,6 +127,7 @@ namespace SmartAgentBoot
             catch (Exception ex)
             {
                 Log.Fatal("*** Configure error: errore durante elaborazione file: " + fi.FullName + " (Messaggio: " + ex.Message + ")");
+                throw;
             }
         }
 
@@ -147,6 +148,7 @@ namespace SmartAgentBoot
             catch (Exception ex)
             {
                 Log.Fatal("*** Configure error: errore durante elaborazione file: " + path + " (Messaggio: " + ex.Message + ")");
+                throw;
             }
         }
 
@@ -183,6 +185,7 @@ namespace SmartAgentBoot
             catch (Exception ex)
             {
                 Log.Fatal("*** Configure error: errore durante elaborazione file: " + path + " (Messaggio: " + ex.Message + ")");
+                throw;
             }
         }
 
@@ -211,6 +214,7 @@ namespace SmartAgentBoot
             catch (Exception ex)
             {
                 Log.Fatal("*** Configure error: errore durante elaborazione file: " + path + " (Messaggio: " + ex.Message + ")");
+                throw;
             }
         }
 
@@ -239,6 +243,7 @@ namespace SmartAgentBoot
             catch (Exception ex)
             {
                 Log.Fatal("*** Configure error: errore durante elaborazione file: " + path + " (Messaggio: " + ex.Message + ")");
+                throw;
             }
         }
 
@@ -267,6 +272,7 @@ namespace SmartAgentBoot
             catch (Exception ex)
             {
                 Log.Fatal("*** Configure error: errore durante elaborazione file: " + path + " (Messaggio: " + ex.Message + ")");
+                throw;
             }
         }
 
@@ -439,6 +445,7 @@ namespace SmartAgentBoot
             catch (Exception ex)
             {
                 Log.Fatal("*** Configure error: errore durante scrittura file: " + path + " (Messaggio: " + ex.Message + ")");
+                throw;
             }
         }
 
@@ -499,6 +506,7 @@ namespace SmartAgentBoot
             catch (Exception ex)
             {
                 Log.Fatal("*** Configure error: errore durante scrittura file: " + path + " (Messaggio: " + ex.Message + ")");
+                throw;
             }
         }
     }
