@@ -52,7 +52,8 @@ namespace SmartAgentUpdater
             catch (Exception e)
             {
                 Log.Fatal("*** Start Error: " + e.Message);
-                actionManager.Start();
+                if (actionManager != null)
+                    actionManager.Start();
             }
         }
 
@@ -170,6 +171,7 @@ namespace SmartAgentUpdater
             catch(Exception e)
             {
                 Log.Fatal("*** Listen Error: " + e.Message);
+                watchFile.EnableRaisingEvents = true;
             }                        
         }
         /// <summary>
