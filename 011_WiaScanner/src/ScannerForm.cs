@@ -253,8 +253,8 @@ namespace WiaScanner
                         var scannerCommonDialog = new WIA.CommonDialogClass();
                         AdjustScannerSettings(scannerItem, DEFAULT_DPI, color);
                         // Writes 1, the FEEDER flag, to property 3088 (document handling select)
-                        // on every pass.
-                        SetDeviceIntProperty(ref device, 0x0C10, 1);
+                        // while the feeder holds pages (3087 FEED_READY), else 2, the FLATBED flag.
+                        SetDeviceIntProperty(ref device, 0x0C10, (GetDeviceIntProperty(ref device, 0x0C0F) & 1) != 0 ? 1 : 2);
 
                         result = scannerCommonDialog.ShowTransfer(scannerItem, "{B96B3CAF-0728-11D3-9D7B-0000F81EF32E}", false);
                     }
@@ -298,15 +298,18 @@ namespace WiaScanner
                     }
                     //ADF già selezionato, vedere se ci sono documenti ancora sul caricatore
                     WIA.Property WIA_DPS_DOCUMENT_HANDLING_SELECT = null, WIA_DPS_DOCUMENT_HANDLING_STATUS = null;
-                    foreach (WIA.Property prop in device.Properties)
+                    if (device != null)
                     {
-                        if (prop.PropertyID == ScannerForm.WIA_PROPERTIES.WIA_DPS_DOCUMENT_HANDLING_SELECT)
+                        foreach (WIA.Property prop in device.Properties)
                         {
-                            WIA_DPS_DOCUMENT_HANDLING_SELECT = prop;
-                        }
-                        if (prop.PropertyID == ScannerForm.WIA_PROPERTIES.WIA_DPS_DOCUMENT_HANDLING_STATUS)
-                        {
-                            WIA_DPS_DOCUMENT_HANDLING_STATUS = prop;
+                            if (prop.PropertyID == ScannerForm.WIA_PROPERTIES.WIA_DPS_DOCUMENT_HANDLING_SELECT)
+                            {
+                                WIA_DPS_DOCUMENT_HANDLING_SELECT = prop;
+                            }
+                            if (prop.PropertyID == ScannerForm.WIA_PROPERTIES.WIA_DPS_DOCUMENT_HANDLING_STATUS)
+                            {
+                                WIA_DPS_DOCUMENT_HANDLING_STATUS = prop;
+                            }
                         }
                     }
                     // Defaults to stopping; only a feeder selection that still reports FEED_READY

@@ -94,7 +94,17 @@ namespace SmartAgent.Tests
                 Assert.Equal("pdf", (string)stored["fields"]["estensione"]);
                 Assert.Equal(3, Pages(Path.Combine(stub.Dir, (string)stored["files"]["attachment"]["filename"])));
 
+                // The scanner goes away while the window is open: Scan ends its pass and the window stays open.
+                LoadFeeder(feeder, "1");
+                Task<Tuple<int, string>> gone = Http.Background(() => agent.Get("/Scanner?path=" + output));
+                Desktop.Window(agent, "Scan");
                 Directory.Delete(feeder, true);
+                agent.Until(() => Desktop.Click(agent, "Scan"), () => agent.Output.Contains("ScannerForm - SCAN - Eccezione"), "the pass");
+                Assert.False(gone.Wait(1000));
+                Desktop.Click(agent, "Chiudi");
+                Assert.True(gone.Wait(30000));
+                Assert.Equal(500, gone.Result.Item1);
+
                 Task<Tuple<int, string>> none = Http.Background(() => agent.Get("/Scanner?path=" + output));
                 Desktop.Window(agent, "Scanner non disponibile.");
                 Desktop.Click(agent, "Chiudi");
