@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Diagnostics;
 using System.Management;
 using System.Net.NetworkInformation;
@@ -111,6 +112,7 @@ namespace SmartAgentCommon
                 {
                     Process proc = Process.GetProcessById(pid);
                     proc.Kill();
+                    proc.WaitForExit();
                 }
                 catch
                 {
@@ -166,7 +168,7 @@ namespace SmartAgentCommon
                 var result = Tuple.Create(false, portDetail);
 
                 // findstr keeps LISTENING lines whose text contains ":port"; with port 80, a line
-                // for :8080 also matches, so the parsed port is checked below.
+                // for :8080 also matches, so the line with that local port is picked below.
                 string arguments = string.Format(@"/c netstat -an -o -p tcp|findstr "":{0}.*LISTENING""", port);
 
                 string output = ExecuteCommandAndCaptureOutput(COMMAND_EXE, arguments);
@@ -175,6 +177,9 @@ namespace SmartAgentCommon
                 {
                     return result;
                 }
+
+                // The line whose local address ends with ":port" is parsed, not the first line (:8080 when asked for 80).
+                output = output.Split('\n').FirstOrDefault(line => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Skip(1).FirstOrDefault()?.EndsWith(":" + port) == true) ?? "";
 
                 // split the result and tokenize.
                 var outputTokens = output.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
