@@ -122,7 +122,7 @@ namespace SdC_ConservazioneSDK.Xml.Versamento
                 XElement previousHashNode = new XElement("PreviousHash");
                 fileNode.Add(previousHashNode);
                 previousHashNode.Add(new XElement("Type", this.PreviousHashType));
-                previousHashNode.Add(new XElement("Value", new XCData(this.PreviousHashValue)));
+                previousHashNode.Add(new XElement("Value", new XCData(this.PreviousHashValue ?? "")));
             }
 
             // MoreInfo

@@ -115,13 +115,13 @@ namespace SdC_ConservazioneSDK.Xml.Versamento
                         // A comma decimal becomes a dot before invariant parsing. For example,
                         // "1234,5" gives 1234.5. CheckIndexValue has already rejected values with
                         // more than one separator.
-                        return Convert.ToDouble(doubleText, System.Globalization.CultureInfo.InvariantCulture);
+                        return Double.Parse(doubleText, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
                     case CostantiSdC.IndexTypes.Currency:
                         // sostituisce il separatore decimale, da virgola a punto ",."-->"."
                         String currencyText = this.IndexValue.Replace(",", ".");
                         // Currency is kept as a decimal in IndexCurrencyValue.Text, so its text
                         // form loses no precision, while Value holds a double.
-                        Decimal dvalue = Convert.ToDecimal(currencyText, System.Globalization.CultureInfo.InvariantCulture);
+                        Decimal dvalue = Decimal.Parse(currencyText, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);
                         IndexCurrencyValue currency = new IndexCurrencyValue(dvalue);
 
                         return currency;
