@@ -9,7 +9,7 @@ namespace SmartAgent.Tests
 {
     /// <summary>
     /// The archiving window opened by /Sostitutiva (under Xvfb), signing with the software card or through the remote
-    /// signing and time stamp stand-ins, uploading to a local FTP server; then the viewer program on the output folder.
+    /// signing and time stamp stand-ins, uploading to a local FTP or SFTP server; then the viewer program on the output folder.
     /// </summary>
     [Collection("Desktop")]
     public class SostitutivaTests
@@ -135,6 +135,7 @@ namespace SmartAgent.Tests
         {
             using (SignatureFixture signatures = new SignatureFixture())
             using (StubProcess tsa = new StubProcess("tsa/tsa_stub.py", AgentProcess.FreePort(), "--user tsa --password segreta"))
+            using (StubProcess sftp = new StubProcess("sftp/sftp_stub.py", AgentProcess.FreePort(), "--user ftpuser --password ftppass"))
             {
                 AgentProcess agent = signatures.Agent;
                 string cancelled = Path.Combine(agent.Dir, "annullata");
@@ -148,10 +149,13 @@ namespace SmartAgent.Tests
                 call = Open(agent, NewSession(Path.Combine(agent.Dir, "seconda"), output,
                     "<TsaUrl>" + tsa.Url + "tsa</TsaUrl><TsaUser>tsa</TsaUser><TsaPassword>segreta</TsaPassword>" +
                     "<ArubaInfo><Url>" + signatures.Aruba.Url + "</Url><CertID>AS0</CertID><TypeHSM>COSIGN</TypeHSM><TypeOtpAuth>frRTSd</TypeOtpAuth>" +
-                    "<User>utente</User><UserPwd>segreta</UserPwd><Transport>BYNARYNET</Transport></ArubaInfo>"));
+                    "<User>utente</User><UserPwd>segreta</UserPwd><Transport>BYNARYNET</Transport></ArubaInfo>" +
+                    "<FTPCredential><URL>127.0.0.1:" + sftp.Port + "</URL><User>ftpuser</User><Password>ftppass</Password><Secure>true</Secure></FTPCredential>"));
                 TypeDescriptionAndArchive(agent, "Firma remota");
                 Desktop.Window(agent, "OTP");
                 Desktop.Xdotool("type 123456");
+                Desktop.Dismiss(agent, "OK");
+                // The secure upload's message, then the success message.
                 Desktop.Dismiss(agent, "OK");
                 Desktop.Dismiss(agent, "OK");
                 Assert.True(call.Wait(30000));
@@ -161,6 +165,7 @@ namespace SmartAgent.Tests
                 Process print = Process.Start(new ProcessStartInfo("openssl", "cms -cmsout -print -inform DER -in " + signed) { UseShellExecute = false, RedirectStandardOutput = true });
                 Assert.Contains("id-smime-aa-timeStampToken", print.StandardOutput.ReadToEnd());
                 Assert.False(File.Exists(Path.Combine(output, "tmp.p7m")));
+                Assert.Single(Directory.GetFiles(sftp.Dir, "*.zip"));
             }
         }
     }

@@ -23,7 +23,7 @@ namespace SmartAgent.Tests
             {
                 args += " " + TestCertificates.ServerArguments(Dir);
             }
-            process = Process.Start(new ProcessStartInfo("python3",
+            process = Process.Start(new ProcessStartInfo("/usr/bin/python3",
                 "\"" + Path.Combine(AgentProcess.Root, "stubs", script) + "\" --port " + port + " --dir \"" + Dir + "\" " + args)
             {
                 UseShellExecute = false,

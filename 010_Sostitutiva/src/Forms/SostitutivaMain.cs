@@ -471,11 +471,14 @@ namespace Sostitutiva.Forms
                     uri = (ftpCred.Secure ? "sftp://" : "ftp://") + uri;
                 }
      
-                // Get the object used to communicate with the server.
-                FtpWebRequest request = (FtpWebRequest)WebRequest.Create(uri);
-                request.Method = "STOR";
+                // sftp:// has no WebRequest handler: the secure upload goes over SSH below.
+                if (!uri.StartsWith("sftp://")) {
+                    // Get the object used to communicate with the server.
+                    FtpWebRequest request = (FtpWebRequest)WebRequest.Create(uri);
+                    request.Method = "STOR";
      
-                request.Credentials = new NetworkCredential(ftpCred.User, ftpCred.Password);  
+                    request.Credentials = new NetworkCredential(ftpCred.User, ftpCred.Password);  
+                }
                 
                 // Creo zip temporaneo
                 zip = Path.Combine(absoluteOutputFolder, System.Guid.NewGuid().ToString() + ".zip");
@@ -486,6 +489,17 @@ namespace Sostitutiva.Forms
                     zipFile.Save(zip);
                     }
 
+                if (uri.StartsWith("sftp://")) {
+                    Uri sftp = new Uri(uri);
+                    using (Renci.SshNet.SftpClient client = new Renci.SshNet.SftpClient(sftp.Host, sftp.Port > 0 ? sftp.Port : 22, ftpCred.User, ftpCred.Password))
+                    using (FileStream file = File.OpenRead(zip)) {
+                        client.Connect();
+                        // As with ftp://, a path in the URL is taken from the user's home folder.
+                        client.UploadFile(file, (sftp.AbsolutePath.Trim('/') + "/" + Path.GetFileName(zip)).TrimStart('/'));
+                    }
+                    System.Windows.Forms.MessageBox.Show("Upload File Complete");
+                }
+                else
                 using (WebClient client = new WebClient()) {
                     client.Credentials = new NetworkCredential(ftpCred.User, ftpCred.Password);  
                     client.UploadFile(uri + "/" + Path.GetFileName(zip), "STOR", zip);

@@ -59,8 +59,9 @@ namespace Sostitutiva.Model
                 throw new FileNotFoundException(String.Format("File {0} non trovato.", File));
 
             
-            MD5 md5 = MD5.Create();
-            byte[] hash = md5.ComputeHash(fileContent);
+            byte[] hash;
+            using (MD5 md5 = MD5.Create())
+                hash = md5.ComputeHash(fileContent);
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < hash.Length; i++)
                 sb.Append(hash[i].ToString("X2"));
