@@ -16,15 +16,15 @@ namespace SmartAgent.Tests
     /// <summary>PDF tools (/IText), the graphometric signature (/QuatevioFEASign, /QuatevioFEAVerify), /ExportOds and /XBRLTaxonomyExplorer.</summary>
     public class DocumentsTests
     {
-        /// <summary>A one-page PDF showing one line of text in Helvetica.</summary>
-        private static string SimplePdf(string path, string text)
+        /// <summary>A one-page PDF showing one line of text in a base font, Helvetica by default.</summary>
+        private static string SimplePdf(string path, string text, string font = "Helvetica")
         {
             string stream = "BT /F1 12 Tf 40 780 Td (" + text + ") Tj ET";
             string[] objects =
             {
                 "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>",
-                "<< /Length " + stream.Length + " >>\nstream\n" + stream + "\nendstream", "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>"
+                "<< /Length " + stream.Length + " >>\nstream\n" + stream + "\nendstream", "<< /Type /Font /Subtype /Type1 /BaseFont /" + font + " >>"
             };
             StringBuilder pdf = new StringBuilder("%PDF-1.4\n");
             StringBuilder xref = new StringBuilder("xref\n0 " + (objects.Length + 1) + "\n0000000000 65535 f \n");
@@ -63,9 +63,19 @@ namespace SmartAgent.Tests
                     agent.WaitFor(() => agent.Get("/IText?function=status").Item2.Contains("idle"), "the merge");
                     return PdfInfo(output);
                 };
-                Assert.Matches(@"Pages:\s+2[\s\S]*Encrypted:\s+no", merge("&crypt=false"));
+                Assert.Matches(@"Pages:\s+2[\s\S]*Encrypted:\s+no", merge(""));
                 Assert.Matches(@"Pages:\s+2[\s\S]*Encrypted:\s+yes", merge("&crypt=true"));
-                Assert.Contains("algorithm:AES", merge("&crypt=true&merge=true"));
+                Assert.Contains("algorithm:AES", merge("&crypt=true&oldmerge=true"));
+
+                // A damaged input ends either merge, and the next merge is taken.
+                string damaged = Path.Combine(agent.Dir, "rotto.pdf");
+                File.WriteAllText(damaged, "non un pdf");
+                foreach (string oldmerge in new[] { "false", "true" })
+                {
+                    agent.Get("/IText?function=addFileToMerge&filename=" + damaged);
+                    Assert.Contains("exitcode:True", agent.Get("/IText?function=merge&filename=" + damaged + ".unito.pdf&oldmerge=" + oldmerge).Item2);
+                    agent.WaitFor(() => agent.Get("/IText?function=status").Item2.Contains("idle"), "the merge to end");
+                }
 
                 string image = Path.Combine(agent.Dir, "scansione.jpg");
                 using (Bitmap bitmap = new Bitmap(400, 200))
@@ -80,9 +90,13 @@ namespace SmartAgent.Tests
                 Assert.Matches(@"Metadata Stream:\s+yes[\s\S]*Pages:\s+1", PdfInfo(fromImage));
                 agent.Get("/IText?function=addImage&sourceImageFileName=" + image + "&pdfFilename=" + fromImage);
                 Assert.Matches(@"Pages:\s+2[\s\S]*Encrypted:\s+yes", PdfInfo(fromImage));
+                // A document the image cannot be merged into stays as it was.
+                Assert.Contains("exitcode:False", agent.Get("/IText?function=addImage&sourceImageFileName=" + image + "&pdfFilename=" + damaged).Item2);
+                Assert.Equal("non un pdf", File.ReadAllText(damaged));
 
                 string withoutFonts = Path.Combine(agent.Dir, "senzafont.pdf");
-                Assert.Contains("exitcode:True", agent.Get("/IText?function=removeFonts&source=" + a + "&destination=" + withoutFonts).Item2);
+                string arial = SimplePdf(Path.Combine(agent.Dir, "arial.pdf"), "Documento", "Arial");
+                Assert.Contains("exitcode:True", agent.Get("/IText?function=removeFonts&source=" + arial + "&destination=" + withoutFonts).Item2);
                 Assert.Matches(@"Pages:\s+1", PdfInfo(withoutFonts));
                 Assert.Contains("exitcode:False", agent.Get("/IText?function=altro").Item2);
             }
@@ -124,12 +138,14 @@ namespace SmartAgent.Tests
                     entry("mimetype", "application/vnd.oasis.opendocument.spreadsheet");
                     entry("content.xml", "<office:document-content xmlns:office=\"urn:oasis:names:tc:opendocument:xmlns:office:1.0\" xmlns:table=\"urn:oasis:names:tc:opendocument:xmlns:table:1.0\" " +
                         "xmlns:text=\"urn:oasis:names:tc:opendocument:xmlns:text:1.0\"><office:body><office:spreadsheet><table:table table:name=\"Foglio1\">" +
-                        "<table:table-row table:number-rows-repeated=\"3\"><table:table-cell office:value-type=\"string\" table:number-columns-repeated=\"3\"><text:p>-</text:p></table:table-cell></table:table-row>" +
+                        "<table:table-row><table:table-cell table:number-columns-repeated=\"3\"/></table:table-row>" +
+                        "<table:table-row table:number-rows-repeated=\"2\"><table:table-cell office:value-type=\"string\" table:number-columns-repeated=\"3\"><text:p>-</text:p></table:table-cell></table:table-row>" +
                         "</table:table></office:spreadsheet></office:body></office:document-content>");
                 }
                 string data = Path.Combine(agent.Dir, "dati.xml");
                 File.WriteAllText(data, "<DATI><LIST><ROW><TAB>Foglio1</TAB><RIGA>1</RIGA><COL>1</COL><VALORE>Totale</VALORE><TIPO>1</TIPO><FORMATO/></ROW>" +
                                         "<ROW><TAB>FOGLIO1</TAB><RIGA>2</RIGA><COL>3</COL><VALORE>123.45</VALORE><TIPO>3</TIPO><FORMATO/></ROW>" +
+                                        "<ROW><TAB>Foglio1</TAB><RIGA>3</RIGA><COL>2</COL><VALORE>Nota</VALORE><TIPO>1</TIPO><FORMATO/></ROW>" +
                                         "<ROW><TAB>Assente</TAB><RIGA>1</RIGA><COL>1</COL><VALORE>x</VALORE><TIPO>1</TIPO><FORMATO/></ROW></LIST></DATI>");
                 string output = Path.Combine(agent.Dir, "esportato.ods");
                 Assert.Equal("\"Esportazione completata con successo\"", agent.Get("/ExportOds?PATH_DATI=" + data + "&PATH_OUTPUT=" + output + "&PATH_TEMPLATE=" + template).Item2);
@@ -139,6 +155,7 @@ namespace SmartAgent.Tests
                     XElement[][] cells = XDocument.Load(zip.GetEntry("content.xml").Open()).Descendants(table + "table-row").Select(r => r.Elements(table + "table-cell").ToArray()).ToArray();
                     Assert.Equal("Totale", cells[0][0].Value);
                     Assert.Equal("123.45", (string)cells[1][2].Attribute(office + "value"));
+                    Assert.Equal("Nota", cells[2][1].Value);
                     Assert.Equal("application/vnd.oasis.opendocument.spreadsheet", new StreamReader(zip.GetEntry("mimetype").Open()).ReadToEnd());
                 }
                 Assert.Equal(Tuple.Create(500, "\"Parametro PATH_OUTPUT mancante\""), agent.Get("/ExportOds?PATH_DATI=" + data));

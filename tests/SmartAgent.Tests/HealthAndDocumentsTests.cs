@@ -41,7 +41,8 @@ namespace SmartAgent.Tests
                     XElement receipt = Answer(agent.Get("/WSTesseraSanitaria?" + account + "&path=" + expenses));
                     Assert.Equal("000", (string)receipt.Element("codiceEsito"));
                     string protocol = (string)receipt.Element("protocollo");
-                    Assert.DoesNotContain("BNCNNA85B41H501X", File.ReadAllText(expenses));
+                    // The codes are encrypted in what is sent, not in the file, which can be sent again.
+                    Assert.Equal(plain, File.ReadAllText(expenses));
 
                     XElement outcome = Answer(agent.Get("/WSTSEsitiInvii?" + account + "&protocollo=" + protocol)).Element("risultati").Element("risultato");
                     Assert.Equal("File elaborato con errori", (string)outcome.Element("stato"));
@@ -58,8 +59,6 @@ namespace SmartAgent.Tests
                     Assert.Equal(pdf, (string)Answer(agent.Get("/TSRicevutePdf?" + account + "&protocollo=" + protocol + "&path=" + pdf)).Element("pathPdf"));
                     Assert.StartsWith("%PDF", File.ReadAllText(pdf));
 
-                    // The route encrypts the fiscal codes in the file itself: a new send starts from the plain file.
-                    File.WriteAllText(expenses, plain);
                     Assert.Equal("PIN errato", (string)Answer(agent.Get("/WSTesseraSanitaria?" + account.Replace("1234567890", "0000") + "&path=" + expenses)).Element("descrizioneEsito"));
                     Assert.Equal(500, agent.Get("/WSTSEsitiInvii?" + account.Replace(b64("segreta"), b64("altra")) + "&protocollo=" + protocol).Item1);
                     // A user that is not base64 is answered at once, without calling the service.
@@ -81,13 +80,15 @@ namespace SmartAgent.Tests
                 TestCertificates.OpenSsl(notier.Dir, "pkcs12 -export -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -inkey client.key -in client.crt -out client.p12 -passout pass:pwd");
                 string account = "endpoint=" + notier.Url + "documenti&path_cert=" + Path.Combine(notier.Dir, "client.p12") + "&pwd_cert=pwd";
 
-                Assert.Equal("\"OK\"", agent.Get("/WSNotierIntegrazioneDatiFiscali?" + account + "&xml=" + HttpUtility.UrlEncode("<Fattura><Numero>12</Numero><Anno>2026</Anno></Fattura>")).Item2);
+                Assert.Equal("\"OK\"", agent.Get("/WSNotierIntegrazioneDatiFiscali?" + account + "&xml=" + HttpUtility.UrlEncode("<Fattura><Numero>12</Numero><Anno>2026</Anno><Causale>Fornitura caffè</Causale></Fattura>")).Item2);
                 Assert.Equal("\"OK\"", agent.Get("/WSNotierIntegrazioneDatiFiscali?" + account + "&xml=" + HttpUtility.UrlEncode("<Fattura><Numero>13</Numero><Anno>2025</Anno></Fattura>")).Item2);
                 Assert.Equal("\"KO - E01 - Metadati mancanti o non validi\"", agent.Get("/WSNotierIntegrazioneDatiFiscali?" + account + "&xml=testo").Item2);
 
                 XElement listed = Answer(agent.Get("/WSNotierListaDocumenti?" + account + "&xml=" + HttpUtility.UrlEncode("<root><Anno>2026</Anno><Numero></Numero></root>")));
                 string urn = listed.Elements("Documento").Single().Element("Urn").Value;
-                Assert.Equal("<Fattura><Numero>12</Numero><Anno>2026</Anno></Fattura>", JsonConvert.DeserializeObject<string>(agent.Get("/WSNotierRecuperoDocumento?" + account + "&urn=" + urn).Item2));
+                Assert.Equal("<Fattura><Numero>12</Numero><Anno>2026</Anno><Causale>Fornitura caffè</Causale></Fattura>", JsonConvert.DeserializeObject<string>(agent.Get("/WSNotierRecuperoDocumento?" + account + "&urn=" + urn).Item2));
+                // The service's error answer is not a document.
+                Assert.Equal(500, agent.Get("/WSNotierRecuperoDocumento?" + account + "&urn=urn:notier:99").Item1);
                 Assert.Equal(Tuple.Create(500, "\"Parametro xml mancante\""), agent.Get("/WSNotierListaDocumenti?" + account));
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
@@ -20,11 +21,12 @@ namespace SmartAgent.Tests
             Agent.SetAppSetting("RemoteHost", Stub.Url);
             Directory.CreateDirectory(Path.Combine(Agent.Dir, ".config"));
             Record = Path.Combine(Agent.Dir, "record.txt");
-            File.WriteAllText(Path.Combine(Agent.Dir, "record.sh"), "#!/bin/sh\necho \"$@\" > \"" + Record + "\"\n");
+            File.WriteAllText(Path.Combine(Agent.Dir, "record.sh"), "#!/bin/sh\necho \"$@\" > \"" + Record + "\"\necho \"$PATH\" > \"" + Record + ".path\"\n");
             Process.Start("chmod", "+x " + Path.Combine(Agent.Dir, "record.sh")).WaitForExit();
             File.WriteAllText(Path.Combine(Agent.ConfigDir, "Commands.xml"),
                 "<commands><command key=\"record\" path=\"" + Path.Combine(Agent.Dir, "record.sh") + "\"/></commands>");
-            Agent.Environment["PATH"] = Path.Combine(AgentProcess.Root, "stubs", "mstsc") + ":" + System.Environment.GetEnvironmentVariable("PATH");
+            // Appended: the Fattura4PA routes put their openssl folder before the first entry with a Windows separator.
+            Agent.Environment["PATH"] = System.Environment.GetEnvironmentVariable("PATH") + ":" + Path.Combine(AgentProcess.Root, "stubs", "mstsc");
             Agent.Environment["MSTSC_LOG"] = Path.Combine(Agent.Dir, "mstsc.log");
             Agent.Start();
         }
@@ -74,6 +76,14 @@ namespace SmartAgent.Tests
             Assert.Equal("\"Parametro to_append mancante\"", agent.Get("/AppendFile?path=" + path + "&position=T&encoding=utf-8").Item2);
             var missing = agent.Get("/AppendFile?path=" + path + ".none&position=T&to_append=x&encoding=utf-8");
             Assert.Equal(Tuple.Create(500, "\"File non esistente\""), missing);
+
+            // A Latin-1 file is written in Latin-1; an unknown encoding leaves the file as it was.
+            Encoding latin1 = Encoding.GetEncoding("iso-8859-1");
+            string latin = Path.Combine(agent.Dir, "latin.txt");
+            File.WriteAllBytes(latin, latin1.GetBytes("città\n"));
+            Assert.Equal(200, agent.Get("/AppendFile?path=" + latin + "&position=T&to_append=" + Q("perché") + "&encoding=iso-8859-1").Item1);
+            Assert.Equal(500, agent.Get("/AppendFile?path=" + latin + "&position=H&to_append=x&encoding=nessuna").Item1);
+            Assert.Equal("città\nperché", File.ReadAllText(latin, latin1));
         }
 
         [Fact]
@@ -108,6 +118,7 @@ namespace SmartAgent.Tests
         [Fact]
         public void ShellExecRunsTheConfiguredCommandWithItsArguments()
         {
+            File.Delete(fixture.Record);
             var ran = agent.Get("/ShellExec?cmd=record&procname=none-running&arg_user=bob&args=" + Q("x y"));
             Assert.Equal(Tuple.Create(201, "\"Processo eseguito\""), ran);
             agent.WaitFor(() => File.Exists(fixture.Record) && File.ReadAllText(fixture.Record).EndsWith("\n"), "the command");
@@ -115,6 +126,20 @@ namespace SmartAgent.Tests
 
             Assert.Equal(Tuple.Create(412, "\"Comando non configurato\""), agent.Get("/ShellExec?cmd=other&procname=x"));
             Assert.Equal(412, agent.Get("/ShellExec?procname=x").Item1);
+        }
+
+        [Fact]
+        public void Fattura4PARoutesPutTheirOpensslFolderOnThePathOnce()
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(500, agent.Get("/Fattura4PAApriSupportoFTP").Item1);
+                Assert.Equal(500, agent.Get("/Fattura4PACreaSupportoFTP").Item1);
+            }
+            File.Delete(fixture.Record + ".path");
+            agent.Get("/ShellExec?cmd=record&procname=none-running");
+            agent.WaitFor(() => File.Exists(fixture.Record + ".path") && File.ReadAllText(fixture.Record + ".path").EndsWith("\n"), "the command");
+            Assert.Single(File.ReadAllText(fixture.Record + ".path").Split(';'), folder => folder.StartsWith(agent.Dir));
         }
 
         [Fact]
@@ -126,6 +151,11 @@ namespace SmartAgent.Tests
             agent.WaitFor(() => File.Exists(log) && File.ReadAllText(log).Contains("cmdline"), "the client");
             Assert.Contains("mstsc " + Path.Combine(Path.GetTempPath(), "remoteapp.rdp"), File.ReadAllText(log));
             Assert.Contains("remoteapplicationcmdline:s:-user bob x y", File.ReadAllText(log));
+
+            // A line break in the arguments adds no setting to the file.
+            agent.Get("/RemoteAppExec?cmd=app&procname=none-running&args=" + Q("a\nfull address:s:altro"));
+            agent.WaitFor(() => File.ReadAllText(log).Contains("altro"), "the client");
+            Assert.DoesNotContain("\nfull address:s:altro", File.ReadAllText(log));
 
             Assert.Equal(Tuple.Create(412, "\"RemoteApp non configurata\""), agent.Get("/RemoteAppExec?cmd=other&procname=x"));
         }

@@ -57,6 +57,7 @@ namespace SmartAgent.Tests
                 XElement voci = Answer(agent.Get("/GetVociTitolario?" + session + "&titolo=1&classe=0&token_dst=DST1"));
                 Assert.Equal("1", (string)voci.Element("Count"));
                 Assert.Equal("Personale", (string)voci.Element("Voci").Element("Voce").Element("Descrizione"));
+                Assert.Equal(Tuple.Create(500, "\"Parametro titolo mancante\""), agent.Get("/GetVociTitolario?" + session + "&classe=0&token_dst=DST1"));
 
                 string file = Path.Combine(agent.Dir, "delibera.pdf");
                 File.WriteAllText(file, "delibera");
@@ -94,8 +95,10 @@ namespace SmartAgent.Tests
 
                 string outcomes = Path.Combine(agent.Dir, "esiti.xml");
                 File.WriteAllText(outcomes, "<Documenti><Documento><TipoDocumento>REVERSALE</TipoDocumento><TipoOperazione>ESEGUITO</TipoOperazione>" +
-                                            "<Numero>1</Numero><Data>2026-12-01</Data><Tipo>positivo</Tipo><Descrizione>incassata</Descrizione></Documento></Documenti>");
+                                            "<Numero>1</Numero><Data>2026-12-01</Data><Tipo>positivo</Tipo><Descrizione>incassata</Descrizione></Documento>" +
+                                            "<Documento><TipoDocumento>MANDATO</TipoDocumento><TipoOperazione/><Numero>2</Numero><Data>2026-11-01</Data><Tipo>negativo</Tipo></Documento></Documenti>");
                 XElement recorded = Answer(agent.Get("/NextFinanceRiceviEsitiGiornaleDiCassa?" + header + "TK&idLottoInvio=1&pathXmlDocumenti=" + outcomes));
+                Assert.Equal(2, recorded.Element("Documenti").Elements("Documento").Count());
                 XElement document = recorded.Element("Documenti").Element("Documento");
                 Assert.Equal("Reversale Eseguito POSITIVO", document.Element("TipoDocumento").Value + " " + document.Element("TipoOperazione").Value + " " + document.Element("Tipo").Value);
                 Assert.Equal("KO", (string)Answer(agent.Get("/NextFinanceRiceviEsitiGiornaleDiCassa?" + header + "TK&idLottoInvio=9&pathXmlDocumenti=" + outcomes)).Element("Esito"));

@@ -54,6 +54,7 @@ namespace LdapAuth
             string entry = "LDAP://" + HostName+ "/" + BaseDn;
             try
             {
+                DirEntry?.Dispose();
                 DirEntry = new DirectoryEntry(entry, Username, Password);
                 // Execute something on object to force exception
                 // Could be any valid operation
@@ -69,6 +70,7 @@ namespace LdapAuth
  
                 try
                 {
+                    DirEntry.Dispose();
                     DirEntry = new DirectoryEntry(entry, Username, Password, AuthType);
                     // Again force exception by executing something on object
                     // Same as before

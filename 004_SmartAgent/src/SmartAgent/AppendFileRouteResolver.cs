@@ -84,6 +84,10 @@ namespace SmartAgent
 
             try
             {
+                // The file's encoding is looked up before the file is touched; UTF-8 is written without a byte order mark.
+                System.Text.Encoding fileEncoding = System.Text.Encoding.GetEncoding(encoding);
+                if (fileEncoding is System.Text.UTF8Encoding) fileEncoding = new System.Text.UTF8Encoding(false);
+
                 // "position" può essere: T o H
                 switch (position)
                 {
@@ -108,13 +112,13 @@ namespace SmartAgent
                         stream.Close();
 
                         // Scrivo il testo da aggiungere
-                        sw = System.IO.File.AppendText(path);
+                        sw = new System.IO.StreamWriter(path, true, fileEncoding);
                         sw.Write(toAppend);
 
                         // Apro con il reader il file di backup e aggiungo riga per riga questa volta in coda al testo aggiunto in precedenza
 
                         // Creo un reader sul file di backup
-                        sr = new System.IO.StreamReader(backupFileName, System.Text.Encoding.GetEncoding(encoding));
+                        sr = new System.IO.StreamReader(backupFileName, fileEncoding);
 
                         String strAux = String.Empty;
 
@@ -137,7 +141,7 @@ namespace SmartAgent
                               #region Append in coda
 
                         // Scrivo il testo da aggiungere
-                        sw = System.IO.File.AppendText(path);
+                        sw = new System.IO.StreamWriter(path, true, fileEncoding);
                         sw.Write(toAppend);
 
                         #endregion

@@ -167,7 +167,8 @@ namespace SmartAgent
                     Paragraph paragraph = ParagraphBuilder.CreateStandardTextParagraph(spreadsheetDocument);
                     paragraph.TextContent.Add(new SimpleText(spreadsheetDocument, valore));
                     row.CellCollection[columnIndex - 1].OfficeValueType = OfficeValueTypes.String;
-                    row.CellCollection[columnIndex - 1].Content.RemoveAt(0);
+                    if (row.CellCollection[columnIndex - 1].Content.Count > 0)
+                        row.CellCollection[columnIndex - 1].Content.RemoveAt(0);
                     row.CellCollection[columnIndex - 1].Content.Add(paragraph);
                     break;
                 case TIPO_INT:

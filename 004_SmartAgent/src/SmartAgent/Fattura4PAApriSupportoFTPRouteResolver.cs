@@ -1,6 +1,7 @@
 using System; 
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net; 
 using System.Collections.Generic;
 
@@ -65,7 +66,9 @@ namespace SmartAgent
       var openSSLPath = System.AppDomain.CurrentDomain.BaseDirectory + OPENSSL_PATH;
       string pathvar = "PATH";
       var path = Environment.GetEnvironmentVariable(pathvar);
-      path = new FileInfo(openSSLPath).DirectoryName + ";" + path;
+      // The folder is added once: PATH does not grow with each request.
+      if (!path.Split(';').Contains(new FileInfo(openSSLPath).DirectoryName))
+        path = new FileInfo(openSSLPath).DirectoryName + ";" + path;
       EnvironmentVariableTarget target = EnvironmentVariableTarget.Process;
       Environment.SetEnvironmentVariable(pathvar, path, target);
       

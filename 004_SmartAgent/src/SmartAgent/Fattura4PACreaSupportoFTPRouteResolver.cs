@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 
 namespace SmartAgent
@@ -53,7 +54,8 @@ namespace SmartAgent
             String opensslPath = AppDomain.CurrentDomain.BaseDirectory + OPENSSL_PATH;
             String name = "PATH";
             String pathvar = System.Environment.GetEnvironmentVariable(name);
-            String newPath = new FileInfo(opensslPath).DirectoryName + ";" + pathvar;
+            // The folder is added once: PATH does not grow with each request.
+            String newPath = pathvar.Split(';').Contains(new FileInfo(opensslPath).DirectoryName) ? pathvar : new FileInfo(opensslPath).DirectoryName + ";" + pathvar;
             EnvironmentVariableTarget target = EnvironmentVariableTarget.Process;
             System.Environment.SetEnvironmentVariable(name, newPath, target);
 

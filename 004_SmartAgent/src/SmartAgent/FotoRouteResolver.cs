@@ -36,16 +36,18 @@ namespace SmartAgent
             {
                 requestStream.Write(boundaryBytes, 0, boundaryBytes.Length);
                 requestStream.Write(fileHeaderBytes, 0, fileHeaderBytes.Length);
-                FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-                #region Send File Stream
-                byte[] buffer = new Byte[1024];
-                int bytesRead = 0;
-                while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
+                using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
-                    requestStream.Write(buffer, 0, bytesRead);
+                    #region Send File Stream
+                    byte[] buffer = new Byte[1024];
+                    int bytesRead = 0;
+                    while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
+                    {
+                        requestStream.Write(buffer, 0, bytesRead);
+                    }
+                    fileStream.Close();
+                    #endregion
                 }
-                fileStream.Close();
-                #endregion
                 requestStream.Write(trailer, 0, trailer.Length);
             }
             using (WebResponse resp = request.GetResponse())

@@ -51,8 +51,10 @@ namespace SmartAgent
         {
             RouteResolverResponse response = new RouteResolverResponse();
             string endpoint = context.Request.QueryString.Get(PARAMETRO_ENDPOINT);
-            int titolo = int.Parse(context.Request.QueryString.Get(PARAMETRO_TITOLO));
-            int classe = int.Parse(context.Request.QueryString.Get(PARAMETRO_CLASSE));
+            int titolo;
+            bool titoloPresente = int.TryParse(context.Request.QueryString.Get(PARAMETRO_TITOLO), out titolo);
+            int classe;
+            bool classePresente = int.TryParse(context.Request.QueryString.Get(PARAMETRO_CLASSE), out classe);
             string token_dst = context.Request.QueryString.Get(PARAMETRO_TOKEN_DST);
             string path_temp = context.Request.QueryString.Get(PARAMETRO_PATH_TEMP);
 
@@ -62,6 +64,20 @@ namespace SmartAgent
             {
                 response.Status = (int)HttpStatusCode.InternalServerError;
                 response.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_ENDPOINT_MANCANTE);
+                return response;
+            }
+
+            if (!titoloPresente)
+            {
+                response.Status = (int)HttpStatusCode.InternalServerError;
+                response.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_TITOLO_MANCANTE);
+                return response;
+            }
+
+            if (!classePresente)
+            {
+                response.Status = (int)HttpStatusCode.InternalServerError;
+                response.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_CLASSE_MANCANTE);
                 return response;
             }
 

@@ -48,7 +48,7 @@ namespace SmartAgent
             String responseMessage = null;
 
             NameValueCollection query_string = RouteHelper.ParseQueryString(context);
-            string function = query_string.Get(cFunction);
+            string function = query_string.Get(cFunction) ?? "";
             if (function.Equals(cAddFileToMerge))
             {
                 String filename = query_string.Get(cFilename);
@@ -67,7 +67,7 @@ namespace SmartAgent
             }
             else if(function.Equals(cGhostscript)){
                 String filename = query_string.Get(cFilename);
-                bool pdfa = query_string.Get(cPdfa).Equals("true");
+                bool pdfa = "true".Equals(query_string.Get(cPdfa));
                 if (currentAction != action.merging)
                 {
                     currentAction = action.merging;
@@ -97,8 +97,8 @@ namespace SmartAgent
             else if (function.Equals(cMerge))
             {
                 String filename = query_string.Get(cFilename);
-                bool crypt = query_string.Get(cCrypt).Equals("true");
-                bool oldmerge = (query_string.Get(cMerge) != null) ? query_string.Get(cMerge).Equals("true") : false;
+                bool crypt = "true".Equals(query_string.Get(cCrypt));
+                bool oldmerge = (query_string.Get(cOldmerge) != null) ? query_string.Get(cOldmerge).Equals("true") : false;
                 if (currentAction != action.merging)
                 {
                     currentAction = action.merging;
@@ -161,31 +161,42 @@ namespace SmartAgent
 
         private bool mergeCryptNoCrypt(String pdfFinalFilename, bool crypt)
         {
-            if (pdfFilenames.Count > 0 && pdfFinalFilename != null)
+            try
             {
-                filesElaborated = 0;
-                PdfCopyFields pdfCopyFieldsTarget = new PdfCopyFields(new FileStream(pdfFinalFilename, FileMode.Create));
-                pdfCopyFieldsTarget.SetFullCompression();
-                if(crypt)  pdfCopyFieldsTarget.SetEncryption(USER, PSW, PdfWriter.ALLOW_SCREENREADERS | PdfWriter.ALLOW_PRINTING | PdfWriter.ALLOW_COPY, PdfWriter.ENCRYPTION_AES_128 | PdfWriter.DO_NOT_ENCRYPT_METADATA);
-                foreach (string filename in pdfFilenames)
+                if (pdfFilenames.Count > 0 && pdfFinalFilename != null)
                 {
-                    if (System.IO.File.Exists(pdfFinalFilename))
+                    filesElaborated = 0;
+                    PdfCopyFields pdfCopyFieldsTarget = new PdfCopyFields(new FileStream(pdfFinalFilename, FileMode.Create));
+                    pdfCopyFieldsTarget.SetFullCompression();
+                    if(crypt)  pdfCopyFieldsTarget.SetEncryption(USER, PSW, PdfWriter.ALLOW_SCREENREADERS | PdfWriter.ALLOW_PRINTING | PdfWriter.ALLOW_COPY, PdfWriter.ENCRYPTION_AES_128 | PdfWriter.DO_NOT_ENCRYPT_METADATA);
+                    foreach (string filename in pdfFilenames)
                     {
-                        if (System.IO.File.Exists(filename))
+                        if (System.IO.File.Exists(pdfFinalFilename))
                         {
-                            PdfReader pdfReader = new PdfReader(filename);
-                            pdfCopyFieldsTarget.AddDocument(pdfReader);
-                            pdfReader = null;
-                            filesElaborated++;
+                            if (System.IO.File.Exists(filename))
+                            {
+                                PdfReader pdfReader = new PdfReader(filename);
+                                pdfCopyFieldsTarget.AddDocument(pdfReader);
+                                pdfReader = null;
+                                filesElaborated++;
+                            }
                         }
                     }
+                    pdfCopyFieldsTarget.Close();
+                    pdfCopyFieldsTarget = null;
                 }
-                pdfCopyFieldsTarget.Close();
-                pdfCopyFieldsTarget = null;
             }
-            clearMergeFileList();
-            filesElaborated = 0;
-            currentAction = action.idle;
+            catch (Exception e)
+            {
+                SmartAgentCommon.SmartAgentUtils.Instance.WriteLog("ItextRouteResolver - mergeCryptNoCrypt - Eccezione: " + e.Message, SmartAgentCommonCore.SmartAgentUtils.LogType.DEBUG);
+                return false;
+            }
+            finally
+            {
+                clearMergeFileList();
+                filesElaborated = 0;
+                currentAction = action.idle;
+            }
 
             return true;
         }
@@ -382,9 +393,6 @@ namespace SmartAgent
                     pdfConcatenate.Close();
                     pdfConcatenate = null;
                 }
-                clearMergeFileList();
-                filesElaborated = 0;
-                currentAction = action.idle;
 
                 if (crypt)
                 {
@@ -394,6 +402,13 @@ namespace SmartAgent
             catch (Exception e)
             {
                 SmartAgentCommon.SmartAgentUtils.Instance.WriteLog("ItextRouteResolver - concatenate - Eccezione: " + e.Message, SmartAgentCommonCore.SmartAgentUtils.LogType.DEBUG);
+                return false;
+            }
+            finally
+            {
+                clearMergeFileList();
+                filesElaborated = 0;
+                currentAction = action.idle;
             }
 
             return true;
@@ -418,6 +433,8 @@ namespace SmartAgent
                 }
             }
             catch(Exception e){ 
+                // The document is not lost: the unencrypted one is put back.
+                if (File.Exists(tempFilename)) File.Copy(tempFilename, pdfFinalFilename, true);
             }
             finally
             {
@@ -468,7 +485,8 @@ namespace SmartAgent
             if (dict.GetAsDict(PdfName.FONTFILE2) != null)
                 return;
             PdfName baseFont = dict.GetAsName(PdfName.BASEFONT);
-            if (baseFont.GetBytes()[7] == '+')
+            if (baseFont == null) return;
+            if (baseFont.GetBytes().Length > 7 && baseFont.GetBytes()[7] == '+')
             {
                 baseFont = new PdfName(baseFont.ToString().Substring(8));
                 dict.Put(PdfName.BASEFONT, baseFont);
@@ -554,7 +572,8 @@ namespace SmartAgent
                 {
                     System.IO.File.Delete(pdfFilenameTemp);
                 }
-                concatenate(pdfFilenameTemp, true);
+                // The document is replaced only by a merge that succeeded.
+                if (!concatenate(pdfFilenameTemp, true)) return false;
                 System.IO.File.Delete(initialPdfFilename);
                 System.IO.File.Move(initialPdfFilename + "_merge", initialPdfFilename);
             }

@@ -149,7 +149,7 @@ namespace SmartAgent
                     } // end switch
                 } // end tipoDocumento
 
-                if (node.SelectSingleNode("TipoOperazione") != null)
+                if (node.SelectSingleNode("TipoOperazione") != null && node.SelectSingleNode("TipoOperazione").InnerText != "")
                 {                    
                     string tipoOperazione = node.SelectSingleNode("TipoOperazione").InnerText;
                     

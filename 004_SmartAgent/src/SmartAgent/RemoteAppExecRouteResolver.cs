@@ -236,7 +236,8 @@ namespace SmartAgent
                 + ConfigurationManager.AppSettings[CONFIG_KEY_PATH_CONFIG] + Path.DirectorySeparatorChar;
             string outputpath = Path.GetTempPath() + template;
             string templatecontent = Encoding.UTF8.GetString(File.ReadAllBytes(directoryConfigurations + @"templates" + Path.DirectorySeparatorChar + template));
-            templatecontent = templatecontent.Replace("#remoteapplicationcmdline#", remoteapplicationcmdline);
+            // The command line is one setting of the file: a line break in it would start another setting.
+            templatecontent = templatecontent.Replace("#remoteapplicationcmdline#", remoteapplicationcmdline.Replace("\r", " ").Replace("\n", " "));
 
             File.WriteAllBytes(outputpath, Encoding.UTF8.GetBytes(templatecontent));
             return outputpath;

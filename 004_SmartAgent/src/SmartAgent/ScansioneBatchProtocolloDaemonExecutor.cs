@@ -109,6 +109,7 @@ namespace SmartAgent
                 {
                     Bitmap bm = PdfManager.Pdf2Image(filename, pageIndex);
                     string barcode = BarcodeManager.BarcodeFromImage(bm, rotationRetriesArrayInt);
+                    bm?.Dispose();
 
                     if (pageIndex == 1 && barcode == string.Empty)
                     {

@@ -128,7 +128,8 @@ namespace SmartAgent
                 mailMessage.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpauthenticate", "1");
                 mailMessage.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendusername", username);
                 mailMessage.Fields.Add("http://schemas.microsoft.com/cdo/configuration/sendpassword", password);
-                mailMessage.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpusessl", "true");
+                // SSL stays on unless the caller sends ssl=0.
+                mailMessage.Fields.Add("http://schemas.microsoft.com/cdo/configuration/smtpusessl", ssl == 0 && parameters.Get(PARAMETRO_SSL) != null ? "false" : "true");
 
                 mailMessage.From = from;
                 mailMessage.To = to;

@@ -109,7 +109,7 @@ namespace SmartAgent
             client.ClientCertificates.Add(certificato);
             RestRequest request = new RestRequest(Method.POST);
 
-            request.AddFile("metadati", Encoding.ASCII.GetBytes(xml), "metadati.xml", "application/xml");
+            request.AddFile("metadati", Encoding.UTF8.GetBytes(xml), "metadati.xml", "application/xml");
 
             RestResponse response = (RestResponse)client.Execute(request);
             

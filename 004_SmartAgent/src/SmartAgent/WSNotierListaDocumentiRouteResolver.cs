@@ -118,9 +118,9 @@ namespace SmartAgent
 
             RestResponse response = (RestResponse)client.Execute(request);
             
-            if (string.IsNullOrEmpty(response.Content))
+            if (string.IsNullOrEmpty(response.Content) || !response.IsSuccessful)
             {
-                throw new Exception(response.ErrorMessage);
+                throw new Exception(response.ErrorMessage ?? (int)response.StatusCode + " " + response.StatusDescription);
             }
 
             return response.Content;

@@ -168,9 +168,10 @@ namespace SmartAgent {
                     Directory.Delete(path, true);
                 }
                 Directory.CreateDirectory(path);
-                ZipFile zip = ZipFile.Read(filePath);
-                foreach(var v in zip) {
-                    v.Extract(path, ExtractExistingFileAction.OverwriteSilently);
+                using(ZipFile zip = ZipFile.Read(filePath)) {
+                    foreach(var v in zip) {
+                        v.Extract(path, ExtractExistingFileAction.OverwriteSilently);
+                    }
                 }
                 try {
                     System.Diagnostics.Process.Start(path);

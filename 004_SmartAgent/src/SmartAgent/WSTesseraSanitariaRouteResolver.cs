@@ -125,9 +125,12 @@ namespace SmartAgent
                 return resp;
             }
 
+            byte[] originale = File.ReadAllBytes(path);
             proprietario datiProprietario = this.getDatiProprietarioDaXML(path, true);
 
             string zipPath = this.creaZip(path, "xml.zip");
+            // The zip carries the encrypted codes; the file given gets its plain codes back, so that it can be sent again.
+            File.WriteAllBytes(path, originale);
             if (File.Exists(zipPath))
             {
                 byte[] zip = File.ReadAllBytes(zipPath);

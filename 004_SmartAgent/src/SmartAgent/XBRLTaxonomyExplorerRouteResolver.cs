@@ -113,7 +113,7 @@ namespace SmartAgent
                         {
                             int isAbstract = element.IsAbstract == true ? 1 : 0;
                             int isTuple = element.SubstitutionGroup.ToString().ToUpper().Equals("TUPLE") ? 1 : 0;
-                            string nameSpaceId = element.Id.Substring(0, element.Id.IndexOf('_'));
+                            string nameSpaceId = element.Id.Split('_')[0];
                             xbrlElements.Add(element.Name + " " + isAbstract + " " + isTuple + " " + nameSpaceId + " " + element.Schema.TargetNamespace);
                         }
                     }

@@ -50,9 +50,10 @@ namespace SmartAgentCommon
 
             foreach (DocumentoSdC docSdC in elencoDoc)
             {
-                // Copies are flattened by file name only, so two documents with the same name
-                // overwrite each other and share one entry name.
+                // Copies are flattened by file name; a name already taken by another document is
+                // prefixed with this document's IdDoc, so neither copy is overwritten.
                 string pathFileDocCopy = Path.Combine(actualFolderFiles, Path.GetFileName(docSdC.PathFile));
+                if (File.Exists(pathFileDocCopy)) pathFileDocCopy = Path.Combine(actualFolderFiles, docSdC.IdDoc + "_" + Path.GetFileName(docSdC.PathFile));
                 File.Copy(docSdC.PathFile, pathFileDocCopy, true);
 
                 FilePdV file = new FilePdV();
@@ -69,7 +70,7 @@ namespace SmartAgentCommon
                     indexFile.IndexValue = indexSdC.IndexValue;
                     file.IndexList.Add(indexFile);
                 }
-                file.PathFile = Path.GetFileName(docSdC.PathFile);
+                file.PathFile = Path.GetFileName(pathFileDocCopy);
                 file.HashType = "SHA-256";
                 // The hash is taken from the source file, not from the copy, with the algorithm
                 // named in HashType.
