@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using SdC_ConservazioneSDK.Resources;
 using System.Runtime.Serialization;
 
 namespace SdC_ConservazioneSDK.SdC

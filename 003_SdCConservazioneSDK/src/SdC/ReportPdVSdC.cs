@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using SdC_ConservazioneSDK.Firme;
-using SdC_ConservazioneSDK.Resources;
 
 namespace SdC_ConservazioneSDK.SdC
 {

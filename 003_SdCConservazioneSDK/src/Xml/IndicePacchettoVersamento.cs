@@ -6,7 +6,6 @@ using System.IO;
 using System.Xml;
 using log4net;
 using SdC_ConservazioneSDK.Xml.Versamento;
-using CostantiSdC;
 
 namespace SdC_ConservazioneSDK.Xml
 {
