@@ -1,5 +1,4 @@
 using System;
-using SmartAgentCommon.Config;
 using System.Threading;
 using SmartAgentCommon;
 

@@ -1,5 +1,4 @@
 using SmartAgentCommon;
-using SmartAgentCommon.Config;
 using SmartAgentCommonCore;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.IO;
 using Newtonsoft.Json;
 using SmartAgentCommonCore;
 using SmartAgentCommon;
-using SmartAgentCommon.Config;
 using SmartAgentUtils = SmartAgentCommon.SmartAgentUtils;
 
 namespace SmartAgent

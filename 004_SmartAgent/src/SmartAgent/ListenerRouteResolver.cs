@@ -1,4 +1,3 @@
-using SmartAgentCommon.Dtos;
 using SmartAgentCommon;
 using SmartAgentCommonCore;
 using System.Net;

@@ -4,7 +4,6 @@ using System.IO;
 using SmartAgentCommonCore;
 using SmartAgentCommon;
 using Newtonsoft.Json;
-using SmartAgent.Properties;
 using System.Collections.Specialized;
 using System.Xml;
 using RestSharp;

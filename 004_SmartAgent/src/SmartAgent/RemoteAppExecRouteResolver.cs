@@ -10,7 +10,6 @@ using System.Collections.Specialized;
 using System.Text;
 using Newtonsoft.Json;
 using SmartAgentCommon;
-using SmartAgentCommon.Dtos;
 using SmartAgentCommonCore;
 using System.Runtime.InteropServices;
 namespace SmartAgent

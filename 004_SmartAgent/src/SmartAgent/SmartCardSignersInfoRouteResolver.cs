@@ -3,7 +3,6 @@ using System.Net;
 using SmartAgentCommonCore;
 using SmartAgentCommon;
 using Newtonsoft.Json;
-using SmartAgent.Properties;
 
 namespace SmartAgent
 {

@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using SmartAgent.Properties;
 using SmartAgentCommon;
 using SmartAgentCommonCore;
 

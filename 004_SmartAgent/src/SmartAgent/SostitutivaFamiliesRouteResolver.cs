@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using SmartAgentCommon.Dtos;
 using SmartAgentCommon;
 using SmartAgentCommonCore;
 using System.Net;

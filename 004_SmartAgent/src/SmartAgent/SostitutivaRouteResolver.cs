@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Newtonsoft.Json;
 using SmartAgentCommon;
-using SmartAgentCommon.Dtos;
 using SmartAgentCommonCore;
 using System.Net;
 using Sostitutiva.Model;

@@ -1,4 +1,0 @@
-// Namespaces that resolvers import and that hold no type yet.
-namespace SmartAgentCommon.Config { }
-namespace SmartAgentCommon.Dtos { }
-namespace SmartAgent.Properties { }
