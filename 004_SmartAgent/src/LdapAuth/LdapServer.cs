@@ -182,8 +182,7 @@ namespace LdapAuth
                 return null;
             }
 
-                LdapUser user = new LdapUser(result);
-                return user;
+            return new LdapUser(result);
         }
 
     }

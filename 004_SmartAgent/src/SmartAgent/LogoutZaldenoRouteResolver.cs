@@ -140,9 +140,7 @@ namespace SmartAgent
             xmlDoc.WriteTo(xmlWriter);
             xmlWriter.Flush();
 
-            string xmlOutput = stringWriter.ToString();
-
-            return xmlOutput;
+            return stringWriter.ToString();
         }
 
         /// <summary>

@@ -353,9 +353,7 @@ namespace SmartAgent
 
         private int extractIdProtocolloFromBarcode(string barcode)
         {
-            int idProtocollo = Int32.Parse(barcode);
-
-            return idProtocollo;
+            return Int32.Parse(barcode);
         }
 
         private string GetDestinationFilename(string filename)

@@ -142,8 +142,7 @@ namespace SmartAgent {
             catch(Exception) {
                 throw;
             }
-            string returnText = xmlFromOutput(output, path);
-            return returnText;
+            return xmlFromOutput(output, path);
         }
 
         private string xmlFromOutput(SmartAgentCommon.dettaglioErrori.datiOutput output, string path) {

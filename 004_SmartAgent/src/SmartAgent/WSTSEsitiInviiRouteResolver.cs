@@ -149,8 +149,7 @@ namespace SmartAgent {
             catch(Exception) {
                 throw;
             }
-            string returnText = xmlFromOutput(output);
-            return returnText;
+            return xmlFromOutput(output);
         }
 
         private string xmlFromOutput(SmartAgentCommon.esitoInvioDatiSpesa.datiOutput output) {

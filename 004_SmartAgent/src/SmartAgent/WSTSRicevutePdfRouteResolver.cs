@@ -175,9 +175,7 @@ namespace SmartAgent
                 throw;
             }
 
-            string xmlOutput = xmlFromOutput(output, path);
-
-            return xmlOutput;
+            return xmlFromOutput(output, path);
         }
 
         /// <summary>
@@ -241,9 +239,7 @@ namespace SmartAgent
             xmlDoc.WriteTo(xmlWriter);
             xmlWriter.Flush();
 
-            string xmlOutput = stringWriter.ToString();
-
-            return xmlOutput;
+            return stringWriter.ToString();
         }
 
         private string cifraStringa(string stringa)

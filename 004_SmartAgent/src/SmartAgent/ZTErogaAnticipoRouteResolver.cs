@@ -97,9 +97,7 @@ namespace SmartAgent
             xdoc.XmlResolver = null;
             xdoc.LoadXml(messaggio);
 
-            string source = xdoc.DocumentElement.ChildNodes[1].InnerXml;
-
-            return source;
+            return xdoc.DocumentElement.ChildNodes[1].InnerXml;
         }
 
         private Dictionary<string, string> getParametriFromXml(string xml)
