@@ -78,7 +78,7 @@ namespace SmartAgent
       string location = parameters.Get(PARAMETRO_LOCATION) != null ? parameters.Get(PARAMETRO_LOCATION) : "";
       
       // [Required]
-      DateTime siostart, sioend;
+      DateTime startDate, endDate;
       // [Required]
       string calendarId = parameters.Get(PARAMETRO_CALENDAR);
 
@@ -167,7 +167,7 @@ namespace SmartAgent
       // Try parse start
       try
       {
-        siostart = DateTime.ParseExact(parameters.Get(PARAMETRO_START), "yyyyMMdd HH:mm", culture);
+        startDate = DateTime.ParseExact(parameters.Get(PARAMETRO_START), "yyyyMMdd HH:mm", culture);
       }
       catch (FormatException)
       {
@@ -179,7 +179,7 @@ namespace SmartAgent
       // Try parse end
       try
       {
-        sioend = DateTime.ParseExact(parameters.Get(PARAMETRO_END), "yyyyMMdd HH:mm", culture);
+        endDate = DateTime.ParseExact(parameters.Get(PARAMETRO_END), "yyyyMMdd HH:mm", culture);
       }
       catch (FormatException)
       {
@@ -233,14 +233,14 @@ namespace SmartAgent
 
         if (alldayvalue)
         {
-            app.Start = new DateTime(siostart.Year, siostart.Month, siostart.Day, 0, 0, 0);
-            app.End = new DateTime(sioend.Year, sioend.Month, sioend.Day, 0, 0, 0);
+            app.Start = new DateTime(startDate.Year, startDate.Month, startDate.Day, 0, 0, 0);
+            app.End = new DateTime(endDate.Year, endDate.Month, endDate.Day, 0, 0, 0);
             app.End = app.End.AddDays(1);
         }
         else
         {
-            app.Start = siostart;
-            app.End = sioend;
+            app.Start = startDate;
+            app.End = endDate;
         }
 
         

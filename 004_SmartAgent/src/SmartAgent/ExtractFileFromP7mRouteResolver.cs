@@ -33,13 +33,11 @@ namespace SmartAgent
            
             try
             {
-                string estrazioneombreFileEstratti = string.Empty;
-
-                estrazioneombreFileEstratti = SmartAgentCommon.P7MUTils.extractFileFromP7m(pathp7m);
+                string nomeFileEstratto = SmartAgentCommon.P7MUTils.extractFileFromP7m(pathp7m);
 
                 // Restituisco il nome file a cui è collegato il p7m
                 response.Status = 200;
-                response.Message = JsonConvert.SerializeObject(estrazioneombreFileEstratti);
+                response.Message = JsonConvert.SerializeObject(nomeFileEstratto);
 
             }
             catch (Exception ex)

@@ -38,7 +38,7 @@ namespace SmartAgent
             var url = context.Request.QueryString.Get(PARAMETRO_URL);
             var docPath = context.Request.QueryString.Get(PARAMETRO_DOCPATH);
             var certID = context.Request.QueryString.Get(PARAMETRO_CERTID);
-            var OtpPwd = context.Request.QueryString.Get(PARAMETRO_OTPPWD);
+            var otpPwd = context.Request.QueryString.Get(PARAMETRO_OTPPWD);
             var typeHsm = context.Request.QueryString.Get(PARAMETRO_TYPEHSM);
             var typeOtpAuth = context.Request.QueryString.Get(PARAMETRO_TYPEOTPAUTH);
             var user = context.Request.QueryString.Get(PARAMETRO_USER);
@@ -65,7 +65,7 @@ namespace SmartAgent
                 return response;
             }
 
-            if (string.IsNullOrEmpty(OtpPwd))
+            if (string.IsNullOrEmpty(otpPwd))
             {
                 response.Status = (int)HttpStatusCode.InternalServerError;
                 response.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_OTPPWD_MANCANTE);
@@ -115,9 +115,9 @@ namespace SmartAgent
                     UserPwd = userPwd
                 };
 
-                var ArubaSigner = new ArubaOtpSigner();
+                var arubaSigner = new ArubaOtpSigner();
 
-                var signedBase64 = ArubaSigner.Sign(arubaSignerInput, docPath, OtpPwd);
+                var signedBase64 = arubaSigner.Sign(arubaSignerInput, docPath, otpPwd);
                 response.Status = (int)HttpStatusCode.OK;
                 response.Message = JsonConvert.SerializeObject(signedBase64);
             }

@@ -55,11 +55,11 @@ namespace SmartAgent
                 {
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        using (Stream stream2 = response.GetResponseStream())
+                        using (Stream responseStream = response.GetResponseStream())
                         {
-                            using (StreamReader reader2 = new StreamReader(stream2))
+                            using (StreamReader reader = new StreamReader(responseStream))
                             {
-                                responseString = reader2.ReadToEnd();
+                                responseString = reader.ReadToEnd();
                             }
                         }
                     }

@@ -117,7 +117,6 @@ namespace SmartAgent
         /// <returns></returns>
         private string doGetVociTitolario(string endpoint, int titolo, int classe, string token)
         {
-            string retVal = string.Empty;
 
             DOCAREAproto wsZaldenoClient = new DOCAREAproto(endpoint);
             VociTitolarioRet vociTitolarioRet = new VociTitolarioRet();
@@ -132,9 +131,7 @@ namespace SmartAgent
                 vociTitolarioRet.strErrString = ex.Message;
             }
 
-            retVal = generaXmlDaRisposta(vociTitolarioRet);
-
-            return retVal;
+            return generaXmlDaRisposta(vociTitolarioRet);
         }
 
         /// <summary>

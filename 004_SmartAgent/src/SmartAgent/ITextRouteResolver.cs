@@ -220,13 +220,13 @@ namespace SmartAgent
                     else {
                         idealPDFFinalFilename = pdfFinalFilename;
                     }
-                    string globme = "-q";
+                    string arguments = "-q";
                     if (pdfa)
                     {
-                        globme += " -dPDFA=1";
+                        arguments += " -dPDFA=1";
                     }
-                    globme += " -dBATCH -dNOPAUSE -dNOOUTERSAVE -sColorConversionStrategy=/RGB -sOutputICCProfile=srgb.icc -sDEVICE=pdfwrite -dNOPLATFONTS -dAutoRotatePages=/None ";
-                    globme += "-sOutputFile=\"" + idealPDFFinalFilename.Replace("\"", "") + "\" ";
+                    arguments += " -dBATCH -dNOPAUSE -dNOOUTERSAVE -sColorConversionStrategy=/RGB -sOutputICCProfile=srgb.icc -sDEVICE=pdfwrite -dNOPLATFONTS -dAutoRotatePages=/None ";
+                    arguments += "-sOutputFile=\"" + idealPDFFinalFilename.Replace("\"", "") + "\" ";
                     if (numbers > 0 && pdfFinalFilename != null)
                     {
                         filesElaborated = 0;
@@ -235,7 +235,7 @@ namespace SmartAgent
                             String filename = pdfFilenames[j];
                             if (System.IO.File.Exists(filename))
                             {
-                                globme = globme + " \"" + Path.GetFullPath(filename).Replace("\"", "") + "\"";
+                                arguments = arguments + " \"" + Path.GetFullPath(filename).Replace("\"", "") + "\"";
                                 filesElaborated++;
                             }
                         }
@@ -246,7 +246,7 @@ namespace SmartAgent
                     process.StartInfo.FileName = path.Replace("file:\\", "") + "\\lib\\gs\\bin\\gswin32c.exe";
                     process.StartInfo.FileName = "\"" + process.StartInfo.FileName + "\"";
 
-                    process.StartInfo.Arguments = globme;
+                    process.StartInfo.Arguments = arguments;
                     process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     process.Start();
                     process.WaitForExit();
@@ -303,7 +303,7 @@ namespace SmartAgent
                         idealPDFFinalFilename = pdfFinalFilename;
                     }
 
-                    string globme = " merge --l \"" + listfilename + "\" --o \"" + idealPDFFinalFilename.Replace("\"", "") + "\" --overwrite --compressed ";
+                    string arguments = " merge --l \"" + listfilename + "\" --o \"" + idealPDFFinalFilename.Replace("\"", "") + "\" --overwrite --compressed ";
                     string list= "";
 
                     if (numbers > 0 && pdfFinalFilename != null)
@@ -327,7 +327,7 @@ namespace SmartAgent
                     process.StartInfo.FileName = path.Replace("file:\\", "") + "\\lib\\sedja\\bin\\sejda-console.bat";
                     process.StartInfo.FileName = "\"" + process.StartInfo.FileName + "\"";
 
-                    process.StartInfo.Arguments = globme;
+                    process.StartInfo.Arguments = arguments;
                     process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     SmartAgentCommon.SmartAgentUtils.Instance.WriteLog("ItextRouteResolver - mergeSedja " + process.StartInfo.FileName + " " + process.StartInfo.Arguments, SmartAgentCommonCore.SmartAgentUtils.LogType.DEBUG);
                     process.Start();

@@ -81,11 +81,11 @@ namespace SmartAgent
                 return response;
             }
 
-            string jsonResponse = doInsert(endpoint, user, tokenDST, filePath);
+            string xmlResponse = doInsert(endpoint, user, tokenDST, filePath);
             this.saveSoapMessages(pathTemp);
 
             response.Status = (int)HttpStatusCode.OK;
-            response.Message = JsonConvert.SerializeObject(jsonResponse);
+            response.Message = JsonConvert.SerializeObject(xmlResponse);
             
             return response;
         }
@@ -100,7 +100,6 @@ namespace SmartAgent
         /// <returns>Risultato della chiamata.</returns>
         string doInsert(string endpoint, string user, string tokenDST, string filePath)
         {
-			string JSONResponse = String.Empty;
 
             // Definisco i parametri necessari alla chiamata WS
             SmartAgentCommon.ZaldenoReference.DOCAREAproto ws = new SmartAgentCommon.ZaldenoReference.DOCAREAproto(endpoint);
@@ -124,8 +123,7 @@ namespace SmartAgent
 				insertRet.strErrString = ex.Message;
             }
 
-            JSONResponse = generaXmlDaRisposta(insertRet);
-            return JSONResponse;
+            return generaXmlDaRisposta(insertRet);
         }
 
         /// <summary>

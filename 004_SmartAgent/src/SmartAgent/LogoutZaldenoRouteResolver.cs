@@ -85,7 +85,6 @@ namespace SmartAgent
         /// <returns></returns>
         private string doLogout(string endpoint, string token)
         {
-            string retVal = string.Empty;
             bool esito = false;
 
             DOCAREAproto wsZaldenoClient = new DOCAREAproto(endpoint);
@@ -100,9 +99,7 @@ namespace SmartAgent
                 esito = false;
             }
 
-            retVal = generaXmlDaRisposta(esito);
-
-            return retVal;
+            return generaXmlDaRisposta(esito);
         }
 
         /// <summary>

@@ -82,11 +82,11 @@ namespace SmartAgent
                 return response;
             }
 
-            string jsonResponse = doProtocollazione(endpoint, user, tokenDST, filePath);
+            string xmlResponse = doProtocollazione(endpoint, user, tokenDST, filePath);
             this.saveSoapMessages(pathTemp);
 
             response.Status = (int)HttpStatusCode.OK;
-            response.Message = JsonConvert.SerializeObject(jsonResponse);
+            response.Message = JsonConvert.SerializeObject(xmlResponse);
             
             return response;
         }
@@ -101,7 +101,6 @@ namespace SmartAgent
         /// <returns>Risultato della chiamata.</returns>
         string doProtocollazione(string endpoint, string user, string tokenDST, string filePath)
         {
-			string JSONResponse = String.Empty;
 
             SmartAgentCommon.ZaldenoReference.DOCAREAproto ws = new SmartAgentCommon.ZaldenoReference.DOCAREAproto(endpoint);
             SmartAgentCommon.ZaldenoReference.ProtocollazioneRet protocollazioneRet = new SmartAgentCommon.ZaldenoReference.ProtocollazioneRet();
@@ -123,8 +122,7 @@ namespace SmartAgent
 				protocollazioneRet.strErrString = ex.Message;
             }
 
-            JSONResponse = generaXmlDaRisposta(protocollazioneRet);
-            return JSONResponse;
+            return generaXmlDaRisposta(protocollazioneRet);
         }
 
 
