@@ -146,8 +146,7 @@ namespace SmartAgent
 
       try
       {
-          string ch = supportPath;
-          if (!ch.EndsWith(Path.DirectorySeparatorChar.ToString()))
+          if (!supportPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
               supportPath += Path.DirectorySeparatorChar;
 
           string localFile = supportPath + supportName;

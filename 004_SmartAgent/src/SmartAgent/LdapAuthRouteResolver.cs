@@ -24,12 +24,12 @@ namespace SmartAgent
         {
             SmartAgentCommon.RouteResolverResponse agentResp = new SmartAgentCommon.RouteResolverResponse();
 
-            string bindingType = context.Request.QueryString.Get(PARAMETRO_HOST);
+            string hostName = context.Request.QueryString.Get(PARAMETRO_HOST);
             string baseDN = context.Request.QueryString.Get(PARAMETRO_BASEDN);
             string username = context.Request.QueryString.Get(PARAMETRO_USERNAME);
-            string encryptedPassword = HttpUtility.UrlDecode(context.Request.QueryString.Get(PARAMETRO_PASSWORD));
+            string password = HttpUtility.UrlDecode(context.Request.QueryString.Get(PARAMETRO_PASSWORD));
 
-            if (string.IsNullOrEmpty(bindingType))
+            if (string.IsNullOrEmpty(hostName))
             {
                 agentResp.Status = 500;
                 agentResp.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_HOST_MANCANTE);
@@ -50,17 +50,17 @@ namespace SmartAgent
                 return agentResp;
             }
 
-            if (string.IsNullOrEmpty(encryptedPassword))
+            if (string.IsNullOrEmpty(password))
             {
                 agentResp.Status = 500;
                 agentResp.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_PASSWORD_MANCANTE);
                 return agentResp;
             }
 
-            LdapServer ldapSvr = new LdapServer(bindingType, baseDN, username, encryptedPassword);
+            LdapServer ldapSvr = new LdapServer(hostName, baseDN, username, password);
             try
             {
-                LdapUser ldapUser = ldapSvr.checkUser(username, encryptedPassword);
+                LdapUser ldapUser = ldapSvr.checkUser(username, password);
 
                 if (ldapUser == null)
                 {

@@ -268,38 +268,38 @@ namespace SmartAgent
                 Documento[] documenti = response.EsitoOutput.Documenti;
                 foreach(Documento d in documenti)
                 {
-                    XmlElement docNode1 = doc.CreateElement("Documento");
-                    docNode.AppendChild(docNode1);
+                    XmlElement documentoNode = doc.CreateElement("Documento");
+                    docNode.AppendChild(documentoNode);
 
                     node = doc.CreateElement(string.Empty, "TipoDocumento", string.Empty);
                     text = doc.CreateTextNode(d.TipoDocumento.ToString());
                     node.AppendChild(text);
-                    docNode1.AppendChild(node);
+                    documentoNode.AppendChild(node);
 
                     node = doc.CreateElement(string.Empty, "TipoOperazione", string.Empty);
                     text = doc.CreateTextNode(d.TipoOperazione.ToString());
                     node.AppendChild(text);
-                    docNode1.AppendChild(node);
+                    documentoNode.AppendChild(node);
                 
                     node = doc.CreateElement(string.Empty, "Numero", string.Empty);
                     text = doc.CreateTextNode(d.Numero.ToString());
                     node.AppendChild(text);
-                    docNode1.AppendChild(node);
+                    documentoNode.AppendChild(node);
                 
                     node = doc.CreateElement(string.Empty, "DataAccredito", string.Empty);
                     text = doc.CreateTextNode(d.DataAccredito.ToString());
                     node.AppendChild(text);
-                    docNode1.AppendChild(node);
+                    documentoNode.AppendChild(node);
                 
                     node = doc.CreateElement(string.Empty, "Tipo", string.Empty);
                     text = doc.CreateTextNode(d.Tipo.ToString());
                     node.AppendChild(text);
-                    docNode1.AppendChild(node);
+                    documentoNode.AppendChild(node);
                 
                     node = doc.CreateElement(string.Empty, "Descrizione", string.Empty);
                     text = doc.CreateTextNode(d.Descrizione);
                     node.AppendChild(text);
-                    docNode1.AppendChild(node);
+                    documentoNode.AppendChild(node);
                 }
             }                                    
 

@@ -54,7 +54,7 @@ namespace SmartAgent
             String to = parameters.Get(PARAMETRO_TO);
             String subject = parameters.Get(PARAMETRO_SUBJECT);
             string replyto = parameters.Get(PARAMETRO_REPLY_TO);
-            String priorit = parameters.Get(PARAMETRO_PRIORITY);
+            String priority = parameters.Get(PARAMETRO_PRIORITY);
             String body = parameters.Get(PARAMETRO_BODY);
             String attachments = parameters.Get(PARAMETRO_PATH_ALLEGATI);
             String username = parameters.Get(PARAMETRO_USERNAME);
@@ -88,7 +88,7 @@ namespace SmartAgent
                 return routeResolverResponse;
             }
 
-            if (String.IsNullOrEmpty(priorit))
+            if (String.IsNullOrEmpty(priority))
             {
                 routeResolverResponse.Status = 500;
                 routeResolverResponse.Message = JsonConvert.SerializeObject(ERR_MSG_PARAMETRO_PRIORITY_MANCANTE);
@@ -136,7 +136,7 @@ namespace SmartAgent
                 mailMessage.BodyFormat = System.Web.Mail.MailFormat.Text;
                 mailMessage.Body = body;
 
-                switch (priorit.ToUpper())
+                switch (priority.ToUpper())
                 {
                     case PRIORITY_HIGH:
                         mailMessage.Priority = System.Web.Mail.MailPriority.High;

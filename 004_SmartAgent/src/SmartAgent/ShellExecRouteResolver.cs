@@ -64,12 +64,12 @@ namespace SmartAgent
             var seriesArgs = context.Request.QueryString.Get(PARAMETRO_ARGS);
             var procName = context.Request.QueryString.Get(PARAMETRO_PROCNAME);
 
-            var begin = true;
+            var hidden = true;
             if (!string.IsNullOrEmpty(context.Request.QueryString.Get(PARAMETRO_HIDDEN)))
             {
                 try
                 {
-                    begin = bool.Parse(context.Request.QueryString.Get(PARAMETRO_HIDDEN));
+                    hidden = bool.Parse(context.Request.QueryString.Get(PARAMETRO_HIDDEN));
                 }
                 catch
                 {
@@ -146,7 +146,7 @@ namespace SmartAgent
                     psi.Arguments = psi.Arguments + (useOmnis ? seriesArgs.Replace(" ", ":") : seriesArgs);
                 }
 
-                psi.WindowStyle = begin ? ProcessWindowStyle.Hidden : ProcessWindowStyle.Normal;
+                psi.WindowStyle = hidden ? ProcessWindowStyle.Hidden : ProcessWindowStyle.Normal;
                 psi.CreateNoWindow = true;
 
                 var runningProc = Process.GetProcessesByName(procName);
@@ -195,8 +195,8 @@ namespace SmartAgent
 
             //La set della default printer prevede il nome completo della stampante. Risolviamo la stampante che contiene la stringa passata come parametro.
             var escapedPrinter = printerToSearch.ToLower().Replace("\\", "\\\\").Replace("'", "\\'");
-            var sS = "SELECT * FROM Win32_Printer WHERE Name like '%" + escapedPrinter + "%'";
-            var searcher = new System.Management.ManagementObjectSearcher(sS);
+            var query = "SELECT * FROM Win32_Printer WHERE Name like '%" + escapedPrinter + "%'";
+            var searcher = new System.Management.ManagementObjectSearcher(query);
             foreach (System.Management.ManagementObject printer in searcher.Get())
             {
                 var name = printer["Name"].ToString();

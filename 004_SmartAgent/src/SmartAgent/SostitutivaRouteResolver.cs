@@ -36,13 +36,12 @@ namespace SmartAgent
                 SostitutivaDataAndConfiguration data = this.getSostitutivaDataAndConfiguration(path);
 
                 // NOTA: in questo modo la maschera viene mostrata su un form modale.
-                SostitutivaMain sotitutivaMain = new Sostitutiva.Forms.SostitutivaMain(data, false, false);
-                sotitutivaMain.ShowDialog();
+                SostitutivaMain sostitutivaMain = new Sostitutiva.Forms.SostitutivaMain(data, false, false);
+                sostitutivaMain.ShowDialog();
 
                 response.Status = (int)HttpStatusCode.OK;
 
-                string emptyResult = string.Empty;
-                response.Message = JsonConvert.SerializeObject(emptyResult);
+                response.Message = JsonConvert.SerializeObject(string.Empty);
             }
             catch (Exception exc)
             {

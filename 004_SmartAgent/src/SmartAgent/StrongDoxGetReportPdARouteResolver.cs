@@ -88,15 +88,15 @@ namespace SmartAgent
             {
                 EndpointAddress endPointAddress = new EndpointAddress(endpoint);
 
-                System.ServiceModel.WSHttpBinding binding2 = new System.ServiceModel.WSHttpBinding(SecurityMode.TransportWithMessageCredential);
-                binding2.Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
-                binding2.Security.Message.ClientCredentialType = MessageCredentialType.UserName;
-                binding2.OpenTimeout = new TimeSpan(0, 10, 0);
-                binding2.CloseTimeout = new TimeSpan(0, 10, 0);
-                binding2.SendTimeout = new TimeSpan(0, 10, 0);
-                binding2.ReceiveTimeout = new TimeSpan(0, 10, 0);
+                System.ServiceModel.WSHttpBinding binding = new System.ServiceModel.WSHttpBinding(SecurityMode.TransportWithMessageCredential);
+                binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
+                binding.Security.Message.ClientCredentialType = MessageCredentialType.UserName;
+                binding.OpenTimeout = new TimeSpan(0, 10, 0);
+                binding.CloseTimeout = new TimeSpan(0, 10, 0);
+                binding.SendTimeout = new TimeSpan(0, 10, 0);
+                binding.ReceiveTimeout = new TimeSpan(0, 10, 0);
 
-                RepositoryServiceClient client = new RepositoryServiceClient(binding2, endPointAddress);
+                RepositoryServiceClient client = new RepositoryServiceClient(binding, endPointAddress);
                 client.ClientCredentials.UserName.UserName = username;
                 client.ClientCredentials.UserName.Password = password;
                 client.ClientCredentials.ServiceCertificate.Authentication.CertificateValidationMode = System.ServiceModel.Security.X509CertificateValidationMode.ChainTrust;

@@ -18,7 +18,7 @@ using SmartAgentCommon.dettaglioErrori;
 namespace SmartAgent {
     public class WSTSDettaglioErroriRouteResolver : BaseRouteResolver, IRouteResolver {
 
-        #region PARAMRTRI
+        #region PARAMETRI
 
         private const string PARAMETRO_URI = "uri";
         private const string PARAMETRO_USER = "user";
@@ -134,8 +134,7 @@ namespace SmartAgent {
                 EndpointAddress endpoint = new EndpointAddress(uri);
                 var client = new DettaglioErrori730Client(binding, endpoint);
                 client.Endpoint.Behaviors.Add(new BasicAuthenticationBehavior(user, password));
-                string cifra = cifraStringa(pin);
-                input.pinCode = cifra;
+                input.pinCode = cifraStringa(pin);
                 input.protocollo = protocollo;
                 output = client.DettaglioErrori(input);
             }
@@ -152,10 +151,10 @@ namespace SmartAgent {
 
             XmlElement root = xDoc.CreateElement("esito");
             xDoc.AppendChild(root);
-            XmlElement xElem1 = xDoc.CreateElement(string.Empty, "esitoChiamata", string.Empty);
-            XmlText xText1 = xDoc.CreateTextNode(output.esitoChiamata);
-            xElem1.AppendChild(xText1);
-            root.AppendChild(xElem1);
+            XmlElement xElem = xDoc.CreateElement(string.Empty, "esitoChiamata", string.Empty);
+            XmlText xText = xDoc.CreateTextNode(output.esitoChiamata);
+            xElem.AppendChild(xText);
+            root.AppendChild(xElem);
             if(output.esitoChiamata.Equals("0")) {
                 byte[] buffer = output.esitiPositivi.dettagliEsito.csv;
                 string filePath = path + ".zip";
@@ -177,10 +176,10 @@ namespace SmartAgent {
                 }
                 catch {
                 }
-                xElem1 = xDoc.CreateElement(string.Empty, "pathCsvEstratti", string.Empty);
-                xText1 = xDoc.CreateTextNode(path);
-                xElem1.AppendChild(xText1);
-                root.AppendChild(xElem1);
+                xElem = xDoc.CreateElement(string.Empty, "pathCsvEstratti", string.Empty);
+                xText = xDoc.CreateTextNode(path);
+                xElem.AppendChild(xText);
+                root.AppendChild(xElem);
             }
             else {
                 dettaglioEsitoNegativo[] array = output.esitiNegativi;
@@ -192,8 +191,8 @@ namespace SmartAgent {
                     }
                     texterr += array[i].codice + " - " + array[i].descrizione;
                 }
-                xText1 = xDoc.CreateTextNode(texterr);
-                errori.AppendChild(xText1);
+                xText = xDoc.CreateTextNode(texterr);
+                errori.AppendChild(xText);
                 root.AppendChild(errori);
             }
             xDoc.WriteTo(xWriter);

@@ -18,7 +18,7 @@ using Newtonsoft.Json;
 namespace SmartAgent {
     public class WSTSEsitiInviiRouteResolver : BaseRouteResolver, IRouteResolver {
 
-        #region PARAMRTRI
+        #region PARAMETRI
 
         private const string PARAMETRO_URI = "uri";
         private const string PARAMETRO_USER = "user";
@@ -133,8 +133,7 @@ namespace SmartAgent {
                 EndpointAddress endpoint = new EndpointAddress(uri);
                 var client = new SmartAgentCommon.esitoInvioDatiSpesa.EsitoInvioDatiSpesa730Client(binding, endpoint);
                 client.Endpoint.Behaviors.Add(new SmartAgentCommon.BasicAuthenticationBehavior(user, password));
-                string cifra = cifraStringa(pin);
-                input.pinCode = cifra;
+                input.pinCode = cifraStringa(pin);
                 if(!string.IsNullOrEmpty(protocollo)) {
                     input.protocollo = protocollo;
                 }
@@ -159,10 +158,10 @@ namespace SmartAgent {
 
             XmlElement root = xDoc.CreateElement("esito");
             xDoc.AppendChild(root);
-            XmlElement xElem1 = xDoc.CreateElement(string.Empty, "esitoChiamata", string.Empty);
-            XmlText xText1 = xDoc.CreateTextNode(output.esitoChiamata);
-            xElem1.AppendChild(xText1);
-            root.AppendChild(xElem1);
+            XmlElement xElem = xDoc.CreateElement(string.Empty, "esitoChiamata", string.Empty);
+            XmlText xText = xDoc.CreateTextNode(output.esitoChiamata);
+            xElem.AppendChild(xText);
+            root.AppendChild(xElem);
             if(output.esitoChiamata.Equals("0")) {
                 dettaglioEsitoPositivo[] array= output.esitiPositivi;
                 XmlElement risultati = xDoc.CreateElement("risultati");
@@ -170,60 +169,60 @@ namespace SmartAgent {
                 foreach(var e in array) {
                     XmlElement risultato = xDoc.CreateElement("risultato");
                     risultati.AppendChild(risultato);
-                    xElem1 = xDoc.CreateElement(string.Empty, PARAMETRO_PROTOCOLLO, string.Empty);
-                    xText1 = xDoc.CreateTextNode(e.protocollo);
-                    xElem1.AppendChild(xText1);
-                    risultato.AppendChild(xElem1);
-                    xElem1 = xDoc.CreateElement(string.Empty, "dataInvio", string.Empty);
-                    xText1 = xDoc.CreateTextNode(e.dataInvio);
-                    xElem1.AppendChild(xText1);
-                    risultato.AppendChild(xElem1);
-                    xElem1 = xDoc.CreateElement(string.Empty, "stato", string.Empty);
+                    xElem = xDoc.CreateElement(string.Empty, PARAMETRO_PROTOCOLLO, string.Empty);
+                    xText = xDoc.CreateTextNode(e.protocollo);
+                    xElem.AppendChild(xText);
+                    risultato.AppendChild(xElem);
+                    xElem = xDoc.CreateElement(string.Empty, "dataInvio", string.Empty);
+                    xText = xDoc.CreateTextNode(e.dataInvio);
+                    xElem.AppendChild(xText);
+                    risultato.AppendChild(xElem);
+                    xElem = xDoc.CreateElement(string.Empty, "stato", string.Empty);
                     switch(e.stato) {
                         case 0:
-                            xText1 = xDoc.CreateTextNode("Il file è in attesa di elaborazione");
+                            xText = xDoc.CreateTextNode("Il file è in attesa di elaborazione");
                             break;
                         case 1:
-                            xText1 = xDoc.CreateTextNode("In corso di elaborazione");
+                            xText = xDoc.CreateTextNode("In corso di elaborazione");
                             break;
                         case 2:
-                            xText1 = xDoc.CreateTextNode("File elaborato correttamente");
+                            xText = xDoc.CreateTextNode("File elaborato correttamente");
                             break;
                         case 3:
-                            xText1 = xDoc.CreateTextNode("File elaborato con errori");
+                            xText = xDoc.CreateTextNode("File elaborato con errori");
                             break;
                         case 5:
-                            xText1 = xDoc.CreateTextNode("File scartato in fase di elaborazione");
+                            xText = xDoc.CreateTextNode("File scartato in fase di elaborazione");
                             break;
                         case 9:
-                            xText1 = xDoc.CreateTextNode("File scartato in fase di accoglienza");
+                            xText = xDoc.CreateTextNode("File scartato in fase di accoglienza");
                             break;
                         default:
-                            xText1 = xDoc.CreateTextNode(e.stato.ToString());
+                            xText = xDoc.CreateTextNode(e.stato.ToString());
                             break;
                     }
-                    xElem1.AppendChild(xText1);
-                    risultato.AppendChild(xElem1);
-                    xElem1 = xDoc.CreateElement(string.Empty, "descrizione", string.Empty);
-                    xText1 = xDoc.CreateTextNode(e.descrizione);
-                    xElem1.AppendChild(xText1);
-                    risultato.AppendChild(xElem1);
-                    xElem1 = xDoc.CreateElement(string.Empty, "nInviati", string.Empty);
-                    xText1 = xDoc.CreateTextNode(e.nInviati.ToString());
-                    xElem1.AppendChild(xText1);
-                    risultato.AppendChild(xElem1);
-                    xElem1 = xDoc.CreateElement(string.Empty, "nAccolti", string.Empty);
-                    xText1 = xDoc.CreateTextNode(e.nAccolti.ToString());
-                    xElem1.AppendChild(xText1);
-                    risultato.AppendChild(xElem1);
-                    xElem1 = xDoc.CreateElement(string.Empty, "nWarnings", string.Empty);
-                    xText1 = xDoc.CreateTextNode(e.nWarnings.ToString());
-                    xElem1.AppendChild(xText1);
-                    risultato.AppendChild(xElem1);
-                    xElem1 = xDoc.CreateElement(string.Empty, "nErrori", string.Empty);
-                    xText1 = xDoc.CreateTextNode(e.nErrori.ToString());
-                    xElem1.AppendChild(xText1);
-                    risultato.AppendChild(xElem1);
+                    xElem.AppendChild(xText);
+                    risultato.AppendChild(xElem);
+                    xElem = xDoc.CreateElement(string.Empty, "descrizione", string.Empty);
+                    xText = xDoc.CreateTextNode(e.descrizione);
+                    xElem.AppendChild(xText);
+                    risultato.AppendChild(xElem);
+                    xElem = xDoc.CreateElement(string.Empty, "nInviati", string.Empty);
+                    xText = xDoc.CreateTextNode(e.nInviati.ToString());
+                    xElem.AppendChild(xText);
+                    risultato.AppendChild(xElem);
+                    xElem = xDoc.CreateElement(string.Empty, "nAccolti", string.Empty);
+                    xText = xDoc.CreateTextNode(e.nAccolti.ToString());
+                    xElem.AppendChild(xText);
+                    risultato.AppendChild(xElem);
+                    xElem = xDoc.CreateElement(string.Empty, "nWarnings", string.Empty);
+                    xText = xDoc.CreateTextNode(e.nWarnings.ToString());
+                    xElem.AppendChild(xText);
+                    risultato.AppendChild(xElem);
+                    xElem = xDoc.CreateElement(string.Empty, "nErrori", string.Empty);
+                    xText = xDoc.CreateTextNode(e.nErrori.ToString());
+                    xElem.AppendChild(xText);
+                    risultato.AppendChild(xElem);
                 }
             }
             else {
@@ -236,8 +235,8 @@ namespace SmartAgent {
                     }
                     texterr += array[i].codice + " - " + array[i].descrizione;
                 }
-                xText1 = xDoc.CreateTextNode(texterr);
-                errori.AppendChild(xText1);
+                xText = xDoc.CreateTextNode(texterr);
+                errori.AppendChild(xText);
                 root.AppendChild(errori);
             }
             xDoc.WriteTo(xWriter);
