@@ -177,7 +177,7 @@ namespace SmartAgent
                     String p7mPath = String.Empty;
                     String xmlAttPath = tempPath + supportName + ".xml";
 
-                    byte[] bb = null;
+                    byte[] signedBytes = null;
                     ZipFile zip = new ZipFile();
 
 
@@ -188,11 +188,11 @@ namespace SmartAgent
                             // Firma mediante smartagent
                             byte[] fileBytes = SmartCardHelper.GetStream(2, tempPath + files[0]);
                             Console.WriteLine(" *** SIGN (single) ...");
-                            bb = PKNETUtils.sign(fileBytes, signModeParameter, encodingParameter, validCredParameter);
+                            signedBytes = PKNETUtils.sign(fileBytes, signModeParameter, encodingParameter, validCredParameter);
                             Console.WriteLine(" *** SIGNED!");
 
                             p7mPath = tempPath + files[0] + ".p7m";
-                            File.WriteAllBytes(p7mPath, bb);
+                            File.WriteAllBytes(p7mPath, signedBytes);
                             File.Delete(tempPath + files[0]);
                         }
                         else

@@ -126,7 +126,7 @@ namespace SmartAgent
                 if (!path.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     path = path + Path.DirectorySeparatorChar.ToString();
 
-                byte[] bb = null;
+                byte[] payload = null;
 
                 // ------------ SBIANCA DATA SMARTAGENT - 2023-02-20
                 DateTime date;
@@ -140,12 +140,12 @@ namespace SmartAgent
                     byte[] fileBytes = SmartCardHelper.GetStream(2, path + fileName);
                     Console.WriteLine(" *** SIGN (single) ...");
                     // ------------ SBIANCA DATA SMARTAGENT - 2023-02-20
-                    bb = (excludeSignParameter == 0) ? PKNETUtils.sign(fileBytes, signModeParameter, encodingParameter, dateImpostata, validCredParameter) : fileBytes;
+                    payload = (excludeSignParameter == 0) ? PKNETUtils.sign(fileBytes, signModeParameter, encodingParameter, dateImpostata, validCredParameter) : fileBytes;
                     Console.WriteLine(" *** SIGNED!");
                     if (1 == savep7mParameter && excludeSignParameter == 0)
                     {
                         nomeFileLog = fileName.EndsWith(".p7m") ? path + fileName : path + fileName + ".p7m";
-                        File.WriteAllBytes(nomeFileLog, bb);
+                        File.WriteAllBytes(nomeFileLog, payload);
                     }
                 }
                 else
@@ -169,9 +169,9 @@ namespace SmartAgent
                     }
 
                     zip.Save(outputStream);
-                    bb = outputStream.ToArray();
+                    payload = outputStream.ToArray();
                     if (1 == savep7mParameter && excludeSignParameter == 0)
-                        File.WriteAllBytes(path + files[0].Substring(0, files[0].Length - 4) + ".zip", bb);
+                        File.WriteAllBytes(path + files[0].Substring(0, files[0].Length - 4) + ".zip", payload);
 
                     fileName = files[0].Substring(0, files[0].Length - 4) + ".zip";
                 }
@@ -191,7 +191,7 @@ namespace SmartAgent
                     nomeFile = fileName;
                 }
                 request.AddParameter("nomeFile", nomeFile, ParameterType.GetOrPost);
-                request.AddParameter("file", Convert.ToBase64String(bb), ParameterType.GetOrPost);
+                request.AddParameter("file", Convert.ToBase64String(payload), ParameterType.GetOrPost);
                 var responseHTTP = (RestResponse)httpClient.Execute(request);
                 byte[] responseBuffer = responseHTTP.RawBytes;
                 response.Status = 200;

@@ -146,17 +146,17 @@ namespace SmartAgent
 
             try
             {
-                BasicHttpBinding bhb = new BasicHttpBinding();
-                bhb.Name = "RicevutaPdf730PortBinding";
-                bhb.MessageEncoding = WSMessageEncoding.Mtom;
-                bhb.TransferMode = TransferMode.Streamed;
-                bhb.Security.Mode = BasicHttpSecurityMode.Transport;
+                BasicHttpBinding binding = new BasicHttpBinding();
+                binding.Name = "RicevutaPdf730PortBinding";
+                binding.MessageEncoding = WSMessageEncoding.Mtom;
+                binding.TransferMode = TransferMode.Streamed;
+                binding.Security.Mode = BasicHttpSecurityMode.Transport;
 
-                EndpointAddress edr = new EndpointAddress(uri);
-                ricevutePdf.RicevutaPdf730Client tmpClient = new ricevutePdf.RicevutaPdf730Client(bhb, edr);
+                EndpointAddress endpoint = new EndpointAddress(uri);
+                ricevutePdf.RicevutaPdf730Client client = new ricevutePdf.RicevutaPdf730Client(binding, endpoint);
 
 
-                tmpClient.Endpoint.Behaviors.Add(new BasicAuthenticationBehavior(user, password));
+                client.Endpoint.Behaviors.Add(new BasicAuthenticationBehavior(user, password));
 
                 ServicePointManager.ServerCertificateValidationCallback += 
                     delegate(object sender, X509Certificate cert, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
@@ -168,7 +168,7 @@ namespace SmartAgent
                 input.pinCode = pinCifrato;
                 input.protocollo = protocollo;
 
-                output = tmpClient.RicevutaPdf(input);
+                output = client.RicevutaPdf(input);
             }
             catch (Exception)
             {
@@ -247,8 +247,8 @@ namespace SmartAgent
             byte[] messaggio = System.Text.Encoding.ASCII.GetBytes(stringa);
             X509Certificate2 certificatoCF = new X509Certificate2("cert\\SanitelCF.cer");
             
-            RSACryptoServiceProvider tmpKey = certificatoCF.PublicKey.Key as RSACryptoServiceProvider;
-            byte[] messaggioCifrato = tmpKey.Encrypt(messaggio, false);
+            RSACryptoServiceProvider publicKey = certificatoCF.PublicKey.Key as RSACryptoServiceProvider;
+            byte[] messaggioCifrato = publicKey.Encrypt(messaggio, false);
 
             return Convert.ToBase64String(messaggioCifrato);
         }

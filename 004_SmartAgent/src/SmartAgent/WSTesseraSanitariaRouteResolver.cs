@@ -200,7 +200,7 @@ namespace SmartAgent
                 FileInfo fileInfo = new FileInfo(path);
                 string directoryName = fileInfo.DirectoryName;
 
-                string zipPath = directoryName + char.Parse(Path.DirectorySeparatorChar.ToString()) + "xml.zip";
+                string zipPath = directoryName + Path.DirectorySeparatorChar + "xml.zip";
                 if (File.Exists(zipPath))
                 {
                     File.Delete(zipPath);

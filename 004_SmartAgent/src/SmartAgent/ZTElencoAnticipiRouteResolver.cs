@@ -80,9 +80,7 @@ namespace SmartAgent
 
             hftr_qstanticipi_uff_wsWSClient serviceClient = new hftr_qstanticipi_uff_wsWSClient(binding, endPointAddress);
 
-            SmartAgentCommon.ZTElencoAnticipi.hftr_qstanticipi_uff_ws_TabularQueryResponseTable response = null;
-
-            response = serviceClient.hftr_qstanticipi_uff_ws_TabularQuery(username, password, company);
+            SmartAgentCommon.ZTElencoAnticipi.hftr_qstanticipi_uff_ws_TabularQueryResponseTable response = serviceClient.hftr_qstanticipi_uff_ws_TabularQuery(username, password, company);
 
             return createResponse(response);
         }
@@ -93,9 +91,7 @@ namespace SmartAgent
 
             if (response.Count > 0)
             {
-                XElement retXML = null;
-
-                retXML = new XElement("Records");
+                XElement retXML = new XElement("Records");
                 retXML.Add(response.Select(x => new XElement("Item",
                             new XElement("IDCOMPANY", x.IDCOMPANY),
                             new XElement("IDEMPLOY", x.IDEMPLOY),
