@@ -43,7 +43,7 @@ namespace SmartAgentBoot
 
                 Log.Debug("Cartella " + CONFIG_SAMPLE_FOLDER + " presente. Allineamento cartella " + CONFIG_FOLDER + " in corso...");
 
-                WalkDirectoryTree(new DirectoryInfo(BASE_PATH + "/" + CONFIG_SAMPLE_FOLDER));
+                WalkDirectoryTree(sampleRoot);
 
                 Log.Debug("Allineamento cartella " + CONFIG_FOLDER + " terminato.");
 
@@ -141,7 +141,6 @@ namespace SmartAgentBoot
             try
             {
                 FileInfo sampleFile = new FileInfo(samplePath);
-                FileInfo file = new FileInfo(path);
 
                 sampleFile.CopyTo(path, true);
             }
@@ -380,7 +379,7 @@ namespace SmartAgentBoot
         /// <param name="path"></param>
         private static void DicToXmlSettings(Dictionary<string, string> dic, String path)
         {
-            DicToXmlSample(dic, path, "settings", "setting", "key", "value");
+            DicToXmlSimple(dic, path, "settings", "setting", "key", "value");
         }
 
         /// <summary>
@@ -390,7 +389,7 @@ namespace SmartAgentBoot
         /// <param name="path"></param>
         private static void DicToXmlCommands(Dictionary<string, string> dic, String path)
         {
-            DicToXmlSample(dic, path, "commands", "command", "key", "path");
+            DicToXmlSimple(dic, path, "commands", "command", "key", "path");
         }
 
         /// <summary>
@@ -400,7 +399,7 @@ namespace SmartAgentBoot
         /// <param name="path"></param>
         private static void DicToXmlRemoteApps(Dictionary<string, string> dic, String path)
         {
-            DicToXmlSample(dic, path, "remoteApps", "remoteApp", "key", "template");
+            DicToXmlSimple(dic, path, "remoteApps", "remoteApp", "key", "template");
         }
 
         /// <summary>
@@ -412,7 +411,7 @@ namespace SmartAgentBoot
         /// <param name="elementName"></param>
         /// <param name="elementKeyName"></param>
         /// <param name="elementKeyValue"></param>
-        private static void DicToXmlSample(Dictionary<string, string> dic, String path, String rootName, String elementName, String elementKeyName, String elementKeyValue)
+        private static void DicToXmlSimple(Dictionary<string, string> dic, String path, String rootName, String elementName, String elementKeyName, String elementKeyValue)
         {
             try
             {
