@@ -37,12 +37,12 @@ namespace SmartAgentBootCore
         }
         #endregion
 
-        #region Boostrap
+        #region Bootstrap
 
         public void BootStrap(Boolean winService = false)
         {
 
-            //Incapsulta l'avvio dell'agent iniziale verificando l'eventuale aggiornamento del core
+            //Incapsula l'avvio dell'agent iniziale verificando l'eventuale aggiornamento del core
             #region Local Parameters
 
             String startUpPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
@@ -261,8 +261,6 @@ namespace SmartAgentBootCore
 
         private void updateFiles(String configKey, String configPath, String startUpPath, String updatePath)
         {
-
-            String filePath = startUpPath + Path.DirectorySeparatorChar;
             String fileName = String.Empty;
 
             try
