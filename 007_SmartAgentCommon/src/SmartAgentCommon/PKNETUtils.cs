@@ -235,8 +235,8 @@ namespace SmartAgentCommon
                         validEnd.InnerText = "" + signerInfo.GetValidEndDate();
                         XmlNode certSN = xmlSigner.AppendChild(xmlDoc.CreateElement("CERTIFICATE_SN"));
                         certSN.InnerText = "" + signerInfo.GetCertificateSN();
-                        XmlNode hasAlg = xmlSigner.AppendChild(xmlDoc.CreateElement("HASH_ALG_OID"));
-                        hasAlg.InnerText = "" + signerInfo.GetHashAlg();
+                        XmlNode hashAlg = xmlSigner.AppendChild(xmlDoc.CreateElement("HASH_ALG_OID"));
+                        hashAlg.InnerText = "" + signerInfo.GetHashAlg();
                         XmlNode signDate = xmlSigner.AppendChild(xmlDoc.CreateElement("SIGNING_TIME"));
                         signDate.InnerText = "" + signerInfo.GetSigningTime();
                         // Each signer is appended after all its fields are filled, so signers
@@ -273,8 +273,7 @@ namespace SmartAgentCommon
             Envelope env = new Envelope();
             // Verify's result is cast to VerifyInfo, so the cast throws if the envelope returns
             // any other type.
-            var verifyInfo = (VerifyInfo) env.Verify(originalData, signed);
-            return verifyInfo;
+            return (VerifyInfo) env.Verify(originalData, signed);
         }
     }
 }

@@ -69,9 +69,9 @@ namespace SmartAgentCommon
         {
             try
             {
-                var newListner = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Any, port);
-                newListner.Start();
-                newListner.Stop();
+                var newListener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Any, port);
+                newListener.Start();
+                newListener.Stop();
                 return true;
             }
             catch
@@ -245,9 +245,9 @@ namespace SmartAgentCommon
 
                 try
                 {
-                    ManagementObjectSearcher Search = new ManagementObjectSearcher(
+                    ManagementObjectSearcher searcher = new ManagementObjectSearcher(
                         new ObjectQuery(query));
-                    foreach (ManagementObject mo in Search.Get())
+                    foreach (ManagementObject mo in searcher.Get())
                     {
                         processNameAndCommandLineArgs =
                             Tuple.Create(Convert.ToString(mo["Name"]), Convert.ToString(mo["ExecutablePath"]));

@@ -93,18 +93,18 @@ namespace SmartAgentCommon
                 {
                     case MODE_HTTP:
                         // Cast a byte array del binario in base 64
-                        byte[] prova = Convert.FromBase64String(source);
-                        XmlReader read = XmlReader.Create(new StringReader(Encoding.UTF8.GetString(prova)));
+                        byte[] xmlBytes = Convert.FromBase64String(source);
+                        XmlReader reader = XmlReader.Create(new StringReader(Encoding.UTF8.GetString(xmlBytes)));
 
-                        while (read.Read())
+                        while (reader.Read())
                         {
-                            switch(read.Name.ToString())
+                            switch(reader.Name.ToString())
                             {
                                 case "name":
-                                    filename = read.ReadString();
+                                    filename = reader.ReadString();
                                     break;
                                 case "content":
-                                    stream = Convert.FromBase64String(read.ReadString());
+                                    stream = Convert.FromBase64String(reader.ReadString());
                                     break;
                             }
 
