@@ -106,7 +106,7 @@ namespace SmartAgentUpdater
         private void ListenForUpdatePath(Object state)
         {             
             //controllo se esiste cartella Config
-            FileInfo infoFile = new FileInfo(BASE_PATH_CONFIG + "/" + ACTION_FILE_NAME);
+            FileInfo infoFile = new FileInfo(ACTION_PATH_FILENAME);
 
             if (!infoFile.Exists)
             {
