@@ -78,8 +78,7 @@ namespace Sostitutiva
                 if (File.Exists(path))
                 {
                     reader = new StreamReader(path);
-                    Families f = (Families)(serializer.Deserialize(reader));
-                    return f;
+                    return (Families)serializer.Deserialize(reader);
                 }
                 else
                     throw new FileNotFoundException(String.Format("File {0} non trovato.", path));

@@ -196,20 +196,20 @@ namespace Sostitutiva.Forms
                 return;
             }
 
-            OpenFileDialog m_inputFileDiag = new OpenFileDialog() {
+            OpenFileDialog inputFileDialog = new OpenFileDialog() {
                 Multiselect = false
             };
-            if(m_inputFileDiag.ShowDialog(this) == DialogResult.OK)
+            if(inputFileDialog.ShowDialog(this) == DialogResult.OK)
             {
                 // Aggiorno il record
                 Record existing = row.Tag as Record;
                 
                 if(existing != null) {
-                    existing.File = m_inputFileDiag.FileName;
+                    existing.File = inputFileDialog.FileName;
                 }
 
                 // Aggiungo il filename alla cella description
-                row.Cells[0].Value = m_inputFileDiag.FileName;   
+                row.Cells[0].Value = inputFileDialog.FileName;   
 
             }
         }

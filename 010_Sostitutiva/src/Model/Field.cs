@@ -60,15 +60,13 @@ namespace Sostitutiva.Model
 
         public Field Clone()
         {
-            Field f = new Field()
+            return new Field()
             {
                 Id = this.Id,
                 Name = this.Name,
                 Type = this.Type,
                 Value = this.Value
             };
-
-            return f;
         }
     }
 }

@@ -172,9 +172,7 @@ namespace Sostitutiva.Model
 
 
             TextReader reader = new StringReader(writer.ToString());
-            SostitutivaDataAndConfiguration sdc = (SostitutivaDataAndConfiguration) serializer.Deserialize(reader);
-
-            return sdc;
+            return serializer.Deserialize(reader);
         }
 
         #endregion
