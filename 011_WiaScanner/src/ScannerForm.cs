@@ -351,7 +351,7 @@ namespace WiaScanner
             Close();
         }
 
-        private void AdjustScannerSettings(WIA.IItem scannnerItem, int scanResolutionDPI, int color)
+        private void AdjustScannerSettings(WIA.IItem item, int scanResolutionDPI, int color)
         {
             try
             {
@@ -366,25 +366,25 @@ namespace WiaScanner
                 //2 = Grey
                 //4 = Monochrome
                 color = color == 0 ? 4 : color;
-                SetWIAProperty(scannnerItem.Properties, "6146", color);
+                SetWIAProperty(item.Properties, "6146", color);
 
                 //The Horizontal Resolution(Not Horizontal extent i.e.Width) of the scan to be done
-                SetWIAProperty(scannnerItem.Properties, "6147", scanResolutionDPI);
+                SetWIAProperty(item.Properties, "6147", scanResolutionDPI);
                 //The Vertical Resolution(Not Vertical extent i.e.Height) of the scan to be done
-                SetWIAProperty(scannnerItem.Properties, "6148", scanResolutionDPI);
+                SetWIAProperty(item.Properties, "6148", scanResolutionDPI);
                 //The Horizontal Starting Position for the scan to be done. 	//Preferably ‘Zero’ or more i.e.from Left Edge
-                SetWIAProperty(scannnerItem.Properties, "6149", 0);
+                SetWIAProperty(item.Properties, "6149", 0);
                 //The Vertical Staring Position for the scan to be done. 	//Preferably ‘Zero’ or more i.e.from Top Edge
-                SetWIAProperty(scannnerItem.Properties, "6150", 0);
+                SetWIAProperty(item.Properties, "6150", 0);
                 //The Horizontal extent (width) of the scan to be done
-                SetWIAProperty(scannnerItem.Properties, "6151", Width);
+                SetWIAProperty(item.Properties, "6151", Width);
                 //The Vertical extent (height) of the scan to be done
-                SetWIAProperty(scannnerItem.Properties, "6152", Height);
+                SetWIAProperty(item.Properties, "6152", Height);
 
                 //Brightness
-                SetWIAProperty(scannnerItem.Properties, "6154", 0);
+                SetWIAProperty(item.Properties, "6154", 0);
                 //Contrast
-                SetWIAProperty(scannnerItem.Properties, "6155", 0);
+                SetWIAProperty(item.Properties, "6155", 0);
             }
             catch (Exception ex)
             {
@@ -453,11 +453,11 @@ namespace WiaScanner
                             bool WIA_DPS_DOCUMENT_HANDLING_SELECT = false, WIA_DPS_DOCUMENT_HANDLING_STATUS = false;
                             foreach (WIA.Property prop in device.Properties)
                             {
-                                if (prop.PropertyID == 0x0C10)
+                                if (prop.PropertyID == WIA_PROPERTIES.WIA_DPS_DOCUMENT_HANDLING_SELECT)
                                 {
                                     WIA_DPS_DOCUMENT_HANDLING_SELECT = true;
                                 }
-                                if (prop.PropertyID == 0x0C0F)
+                                if (prop.PropertyID == WIA_PROPERTIES.WIA_DPS_DOCUMENT_HANDLING_STATUS)
                                 {
                                     WIA_DPS_DOCUMENT_HANDLING_STATUS = true;
                                 }
@@ -487,10 +487,10 @@ namespace WiaScanner
             catch (Exception ex)
             {
                 SmartAgentUtils.Instance.WriteLog("ScannerForm - wiaautdllTest - Eccezione: " + ex.Message, logType);
-                var false_result = Process.Start("regsvr32", @"lib\wiaaut.dll /s");
+                var registration = Process.Start("regsvr32", @"lib\wiaaut.dll /s");
                 SmartAgentUtils.Instance.WriteLog("ScannerForm - wiaautdllTest - Tentativo di registrazione di wiaaut.dll.", logType);
-                false_result.WaitForExit();
-                SmartAgentUtils.Instance.WriteLog("ScannerForm - wiaautdllTest - esito: " + false_result.ExitCode, logType);
+                registration.WaitForExit();
+                SmartAgentUtils.Instance.WriteLog("ScannerForm - wiaautdllTest - esito: " + registration.ExitCode, logType);
             }
 
         }
