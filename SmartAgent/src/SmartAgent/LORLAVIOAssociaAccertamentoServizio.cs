@@ -118,20 +118,20 @@ namespace SmartAgent
 
             foreach (XmlNode node in nodes)
             {
-                AccertamentiServiziPerCodice accertamentoPerServificio = new AccertamentiServiziPerCodice();
+                AccertamentiServiziPerCodice accertamentoPerServizio = new AccertamentiServiziPerCodice();
 
-                accertamentoPerServificio.CodiceServizio = node.SelectSingleNode("CodiceServizio").InnerText;
-                accertamentoPerServificio.CodiceAccertamento = node.SelectSingleNode("CodiceAccertamento").InnerText;
+                accertamentoPerServizio.CodiceServizio = node.SelectSingleNode("CodiceServizio").InnerText;
+                accertamentoPerServizio.CodiceAccertamento = node.SelectSingleNode("CodiceAccertamento").InnerText;
 
                 bool defaultValue = false;
                 bool.TryParse(node.SelectSingleNode("Default").InnerText, out defaultValue);
-                accertamentoPerServificio.Default = defaultValue;
+                accertamentoPerServizio.Default = defaultValue;
 
                 bool attivoValue = false;
                 bool.TryParse(node.SelectSingleNode("Attivo").InnerText, out attivoValue);
-                accertamentoPerServificio.Attivo = attivoValue;
+                accertamentoPerServizio.Attivo = attivoValue;
 
-                accertamenti.Add(accertamentoPerServificio);
+                accertamenti.Add(accertamentoPerServizio);
             }
 
             return accertamenti.ToArray();
@@ -145,10 +145,10 @@ namespace SmartAgent
 
             XmlDocument doc = new XmlDocument();
 
-            XmlElement guidRoot = doc.CreateElement("Esito");
-            XmlText guidText = doc.CreateTextNode(response.esito.ToString());
-            guidRoot.AppendChild(guidText);
-            doc.AppendChild(guidRoot);
+            XmlElement esitoRoot = doc.CreateElement("Esito");
+            XmlText esitoText = doc.CreateTextNode(response.esito.ToString());
+            esitoRoot.AppendChild(esitoText);
+            doc.AppendChild(esitoRoot);
 
             doc.WriteTo(xmlWriter);
             xmlWriter.Flush();

@@ -120,10 +120,10 @@ namespace SmartAgent
 
             XmlDocument doc = new XmlDocument();
 
-            XmlElement guidRoot = doc.CreateElement("Esito");
-            XmlText guidText = doc.CreateTextNode(response.esito.ToString());
-            guidRoot.AppendChild(guidText);
-            doc.AppendChild(guidRoot);
+            XmlElement esitoRoot = doc.CreateElement("Esito");
+            XmlText esitoText = doc.CreateTextNode(response.esito.ToString());
+            esitoRoot.AppendChild(esitoText);
+            doc.AppendChild(esitoRoot);
 
             doc.WriteTo(xmlWriter);
             xmlWriter.Flush();

@@ -97,32 +97,32 @@ namespace SmartAgent
                 XmlText text;
                 foreach (ConfigurazioniAccertamentiServizio confAccertamentoServizio in response.ConfigurazioniDiAccertamenti)
                 {
-                    XmlElement planNode = xmlDoc.CreateElement(string.Empty, "Configurazione", string.Empty);
-                    rootNode.AppendChild(planNode);
+                    XmlElement configurazioneNode = xmlDoc.CreateElement(string.Empty, "Configurazione", string.Empty);
+                    rootNode.AppendChild(configurazioneNode);
                     node = xmlDoc.CreateElement(string.Empty, "Codice", string.Empty);
                     text = xmlDoc.CreateTextNode(confAccertamentoServizio.Codice);
                     node.AppendChild(text);
-                    planNode.AppendChild(node);
+                    configurazioneNode.AppendChild(node);
                     node = xmlDoc.CreateElement(string.Empty, "Descrizione", string.Empty);
                     text = xmlDoc.CreateTextNode(confAccertamentoServizio.Descrizione);
                     node.AppendChild(text);
-                    planNode.AppendChild(node);
+                    configurazioneNode.AppendChild(node);
                     node = xmlDoc.CreateElement(string.Empty, "PeriodoDiRiferimento", string.Empty);
                     text = xmlDoc.CreateTextNode(confAccertamentoServizio.PeriodoDiRiferimento);
                     node.AppendChild(text);
-                    planNode.AppendChild(node);
+                    configurazioneNode.AppendChild(node);
                     node = xmlDoc.CreateElement(string.Empty, "Abilitato", string.Empty);
                     text = xmlDoc.CreateTextNode(confAccertamentoServizio.Abilitato.ToString());
                     node.AppendChild(text);
-                    planNode.AppendChild(node);
+                    configurazioneNode.AppendChild(node);
                     node = xmlDoc.CreateElement(string.Empty, "Default", string.Empty);
                     text = xmlDoc.CreateTextNode(confAccertamentoServizio.Default.ToString());
                     node.AppendChild(text);
-                    planNode.AppendChild(node);
+                    configurazioneNode.AppendChild(node);
                     node = xmlDoc.CreateElement(string.Empty, "Attivo", string.Empty);
                     text = xmlDoc.CreateTextNode(confAccertamentoServizio.Attivo.ToString());
                     node.AppendChild(text);
-                    planNode.AppendChild(node);
+                    configurazioneNode.AppendChild(node);
                 }
             }
             else

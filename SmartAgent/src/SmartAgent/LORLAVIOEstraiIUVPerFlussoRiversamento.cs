@@ -105,12 +105,12 @@ namespace SmartAgent
                 XmlText text;
                 foreach (IUV iuv in response.ElencoIuv)
                 {
-                    XmlElement planNode = xmlDoc.CreateElement(string.Empty, "iuv", string.Empty);
-                    rootNode.AppendChild(planNode);
+                    XmlElement iuvNode = xmlDoc.CreateElement(string.Empty, "iuv", string.Empty);
+                    rootNode.AppendChild(iuvNode);
                     node = xmlDoc.CreateElement(string.Empty, "identificativo", string.Empty);
                     text = xmlDoc.CreateTextNode(iuv.Identificativo);
                     node.AppendChild(text);
-                    planNode.AppendChild(node);
+                    iuvNode.AppendChild(node);
                 }
             }
             else
