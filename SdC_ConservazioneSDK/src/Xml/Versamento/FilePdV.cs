@@ -44,15 +44,15 @@ namespace SdC_ConservazioneSDK.Xml.Versamento
 
             // IdDoc, IdDocType, PathFile, MimeType, Hash and MoreInfo/MetaData are required here;
             // if one is missing, the .Value or Element call throws a NullReferenceException.
-            this.IdDoc = Convert.ToString(node.Element("IdDoc").Value);
+            this.IdDoc = node.Element("IdDoc").Value;
             this.IdDocType = Convert.ToInt64(node.Element("IdDocType").Value);
             this.PathFile = node.Element("PathFile").Value;
             this.MimeType = node.Element("MimeType").Value;
 
             //Hash
             XElement hashNode = node.Element("Hash");
-            this.HashType = Convert.ToString(hashNode.Element("Type").Value);
-            this.HashValue = Convert.ToString(hashNode.Element("Value").Value);
+            this.HashType = hashNode.Element("Type").Value;
+            this.HashValue = hashNode.Element("Value").Value;
 
             //PreviousHash
             XElement previousHashNode = node.Element("PreviousHash");
@@ -60,8 +60,8 @@ namespace SdC_ConservazioneSDK.Xml.Versamento
             // their current values.
             if (previousHashNode != null)
             {
-                this.PreviousHashType = Convert.ToString(previousHashNode.Element("Type").Value);
-                this.PreviousHashValue = Convert.ToString(previousHashNode.Element("Value").Value);
+                this.PreviousHashType = previousHashNode.Element("Type").Value;
+                this.PreviousHashValue = previousHashNode.Element("Value").Value;
             }
 
             //MoreInfo
@@ -92,9 +92,9 @@ namespace SdC_ConservazioneSDK.Xml.Versamento
             if (rdcMessageGroupNode != null)
             {
                 IEnumerable<XElement> rdcNodes = rdcMessageGroupNode.Elements("RdCMessage");
-                foreach (XElement index in rdcNodes)
+                foreach (XElement rdc in rdcNodes)
                 {
-                    RdcMessageGroup.Add(new RdCMessagePdV(index, version));
+                    RdcMessageGroup.Add(new RdCMessagePdV(rdc, version));
                 }
             }
         }
@@ -157,9 +157,9 @@ namespace SdC_ConservazioneSDK.Xml.Versamento
             moreInfoNode.Add(rdCMessageGroupNode);
             if (RdcMessageGroup != null)
             {
-                foreach (RdCMessagePdV index in RdcMessageGroup)
+                foreach (RdCMessagePdV rdc in RdcMessageGroup)
                 {
-                    rdCMessageGroupNode.Add(index.Save(version));
+                    rdCMessageGroupNode.Add(rdc.Save(version));
                 }
             }
 

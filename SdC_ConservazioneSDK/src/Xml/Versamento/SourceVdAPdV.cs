@@ -56,8 +56,8 @@ namespace SdC_ConservazioneSDK.Xml.Versamento
             MetaData = new List<SdC_ConservazioneSDK.Xml.Versamento.IndexDefPdV>();
             XElement metaDataNode = node.Element("MetaData");
 
-            IEnumerable<XElement> ndIndexs = metaDataNode.Elements("Index");
-            foreach (XElement item in ndIndexs)
+            IEnumerable<XElement> indexNodes = metaDataNode.Elements("Index");
+            foreach (XElement item in indexNodes)
             {
                 MetaData.Add(new SdC_ConservazioneSDK.Xml.Versamento.IndexDefPdV(item, version));
             }
